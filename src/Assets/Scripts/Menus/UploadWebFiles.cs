@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MideLix.CosplayCafe.Menus
+{
+    public class UploadWebFiles : MonoBehaviour
+    {
+        
+    }
+}
