@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MideLix.CosplayCafe.Data;
 using MideLix.CosplayCafe.Management;
-using MideLix.CosplayCafe.Utility;
 using MideLix.Pools;
 using MideLix.Shipyard.Helpers;
 using UnityEngine;
@@ -384,7 +383,7 @@ namespace MideLix.CosplayCafe.Singletons
                 //Get management event based on customer limit
                 if(GetVariableValue(daysVariable, false) > 1) {
                     ManagementEvent evt = Pool.Fetch<ManagementEvent>(ManagementPhase.managementEventsTable.poolTable);
-                    ManagementPhase.AssignManagementEvent(evt);
+                    ManagementPhase.AssignManagementEvent(evt != null && evt.CheckIfValidEvent() ? evt : null);
                 }
             } else {
                 ManagementPhase = FindObjectOfType<ManagementPhase>();
@@ -542,7 +541,7 @@ namespace MideLix.CosplayCafe.Singletons
  		}
 
  		/// <summary> Returns the variable's value from the main or the temporary dictionary. </summary>
- 		public float GetVariableValue(Variable variable, bool temporaryValue)
+ 		public float GetVariableValue(Variable variable, bool temporaryValue = false)
  		{
  			if(!temporaryValue) {
  				return variables[variable];
@@ -557,7 +556,7 @@ namespace MideLix.CosplayCafe.Singletons
  		}
 
  		/// <summary> Set or modify a game variable's value. </summary>
- 		public void SetVariableValue(Variable variable, float value, bool temporaryVariable) {
+ 		public void SetVariableValue(Variable variable, float value, bool temporaryVariable = false) {
  			if (!temporaryVariable) {
  				variables[variable] = value;
  				return;

@@ -52,7 +52,7 @@ namespace MideLix.CosplayCafe.Singletons
         {
             // Set settings
             screenshakingAllowed = MideLix.Helpers.PlayerPrefs.GetBool("Screenshake", true);
-            showCG = MideLix.Helpers.PlayerPrefs.GetBool("ShowCG", true);
+            this.showCG = MideLix.Helpers.PlayerPrefs.GetBool("ShowCG", true);
             speedUpSales = MideLix.Helpers.PlayerPrefs.GetBool("SpeedUpSales", false);
 
             // Update settings menu

@@ -1,0 +1,9 @@
+namespace MideLix.CosplayCafe.Sequences.Events
+{
+    public enum FadeType
+    {
+        FadeOutAndIn,
+        FadeOut,
+        FadeIn
+    }
+}

@@ -1,0 +1,11 @@
+namespace MideLix.CosplayCafe.Singletons
+{
+    public enum GameState
+    {
+        Management,
+        Breakdown,
+        SpecialCustomer,
+        StoryEvent,
+        Gameplay
+    }
+}

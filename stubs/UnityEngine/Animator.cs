@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Animator. Its clips stand in for the animator's controller: each is named by its
+// trigger or bool ("" = the clip played when the object is enabled), has a length, and sends its animation
+// events (function names) to the animator's GameObject with SendMessage when it ends ("Name@0.5": at 0.5 s).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class AnimationClip
+    {
+        public string name;
+        public float length;
+        public string[] events;
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        [SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        AnimationClip playing;
+        float playTime;
+        int eventsSent;
+
+        /// <summary>The stand-in for the controller's states: a clip and the events that end it.</summary>
+        public Animator Clip(string name, float length, params string[] events)
+        {
+            clips.Add(new AnimationClip { name = name, length = length, events = events });
+            return this;
+        }
+
+        /// <summary>The trigger or bool whose clip played last.</summary>
+        public string lastPlayed { get; private set; }
+
+        public void SetTrigger(string name) => Play(name);
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+            if (value) Play(name);
+        }
+
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+
+        void Play(string name)
+        {
+            AnimationClip clip = clips.Find(c => c.name == name);
+            if (clip == null) return;
+            lastPlayed = name;
+            playing = clip;
+            playTime = 0;
+            eventsSent = 0;
+        }
+
+        void OnEnable() => Play("");
+
+        void OnDisable() => playing = null;
+
+        internal void Tick(float delta)
+        {
+            if (playing == null) return;
+            AnimationClip clip = playing;
+            playTime += delta;
+            while (playing == clip && eventsSent < clip.events.Length)
+            {
+                string[] parts = clip.events[eventsSent].Split('@');
+                float at = parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : clip.length;
+                if (playTime < at) return;
+                eventsSent++;
+                gameObject.SendMessage(parts[0]);
+            }
+            if (playing == clip && playTime >= clip.length) playing = null;
+        }
+    }
+}

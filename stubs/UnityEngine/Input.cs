@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Input: the mouse position that the console's clicks and hovers move, the keys
+// that its `key` command presses, and no touches.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape, Return, Space, Tab
+    }
+
+    public enum TouchPhase
+    {
+        Began, Moved, Stationary, Ended, Canceled
+    }
+
+    public struct Touch
+    {
+        public TouchPhase phase;
+    }
+
+    public static class Input
+    {
+        public static Vector3 mousePosition { get; internal set; }
+
+        public static int touchCount => 0;
+
+        public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
+
+        public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
+
+        internal static void EndFrame() { }
+    }
+}
