@@ -54,7 +54,11 @@ namespace UnityEngine
 
         void OnEnable() => Play("");
 
-        void OnDisable() => playing = null;
+        void OnDisable()
+        {
+            playing = null;
+            lastPlayed = null;
+        }
 
         internal void Tick(float delta)
         {
