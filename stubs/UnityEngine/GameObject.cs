@@ -11,7 +11,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
         internal SceneManagement.Scene scene;
-        internal bool awoken;
 
         public GameObject() : this("New Game Object") { }
 
