@@ -124,6 +124,7 @@ namespace MideLix.CosplayCafe.Menus
             float completion = (float)progress / (float)SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count * 100f;
             completionText.posteriorContent = " • " + progress + "/" + SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count + " (" + Mathf.RoundToInt(completion) + "%)";
             completionText.UpdateLocalization();
+            completionStar.SetActive(Mathf.RoundToInt(completion) == 100);
 
             SetActiveTerm(activeTermGO, activeTerm);
         }
