@@ -120,15 +120,16 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.finished);
 
-            foreach (Behaviour b in ActiveBehaviours())
+            behaviours = ActiveBehaviours();
+            foreach (Behaviour b in behaviours)
             {
                 if (b is Animator animator && b.isEnabledState) animator.Tick(Time.unscaledDeltaTime);
             }
 
             guiText.Clear();
-            foreach (Behaviour b in ActiveBehaviours())
+            foreach (Behaviour b in behaviours)
             {
-                if (b.started && b.isEnabledState && !b.pendingDestroy) Lifecycle.Message(b, "OnGUI");
+                if (b.started && b.isEnabledState && !b.pendingDestroy && !Object.IsNull(b)) Lifecycle.Message(b, "OnGUI");
             }
 
             ProcessDestroyQueue();
