@@ -385,7 +385,7 @@ namespace MideLix.CosplayCafe.Start
                 breakdown.BreakdownPhaseFinished();
             }, "ui_continue", false);
             canvas.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = continueButton.gameObject });
-            canvas.AddComponent<Animator>().Clip("Fade In", 0.1f, "SetGameObjectUnActive").Clip("Reveal Total", 0.5f, "SetGameObjectActive");
+            canvas.AddComponent<Animator>().Clip("", 0f, "SetGameObjectUnActive").Clip("Fade In", 0.1f, "SetGameObjectUnActive").Clip("Reveal Total", 0.5f, "SetGameObjectActive");
 
             GameObject spriteCamera = Make.Node(go, "Sprite Camera", false);
             GameObject stage = Make.Node(spriteCamera, "Stage");
@@ -408,13 +408,13 @@ namespace MideLix.CosplayCafe.Start
             });
         }
 
-        /// <summary>A breakdown row: its values show when its "Fade In" clip ends and hide with "Fade Out".</summary>
+        /// <summary>A breakdown row: its values show when its "Fade In" clip ends and hide with "Fade Out", or when it is shown anew.</summary>
         static BreakdownRow Row(GameObject parent, string name)
         {
             GameObject row = Make.Node(parent, name);
             GameObject values = Make.Node(row, "Values", false);
             row.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = values });
-            row.AddComponent<Animator>().Clip("Fade In", 0.25f, "SetGameObjectActive").Clip("Fade Out", 0.25f, "SetGameObjectUnActive");
+            row.AddComponent<Animator>().Clip("", 0f, "SetGameObjectUnActive").Clip("Fade In", 0.25f, "SetGameObjectActive").Clip("Fade Out", 0.25f, "SetGameObjectUnActive");
             BreakdownRow breakdownRow = row.AddComponent<BreakdownRow>();
             breakdownRow.cosplayGroup = Make.Label(values, "Group", "");
             breakdownRow.customersLast = Make.Text(values, "Customers Last");
