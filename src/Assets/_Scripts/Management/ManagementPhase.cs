@@ -158,7 +158,7 @@ namespace MideLix.CosplayCafe.Management
 
             foreach (Group group in gameManager.potentialGroups)
             {
-                groupTable.AddVariable(new PoolVariable(group, (int)gameManager.GetVariableValue(group.interestVariable)));
+                groupTable.AddVariable(new PoolVariable(group, (int)gameManager.GetVariableValue(group.interestVariable, true)));
             }
 
             //////////   Fetching Customers For The Day    ///////////
