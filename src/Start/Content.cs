@@ -79,7 +79,8 @@ namespace MideLix.CosplayCafe.Start
             Item cookies = NewItem("Cookies", "cookies", snack, null, 0, 2);
             Item onigiri = NewItem("Onigiri", "onigiri", snack, null, 40, 4, Mod(gamers.interestVariable, 5, true), Mod(anime.interestVariable, 5, true));
             onigiri.randomVariablesToPick = 1;
-            Item retroPoster = NewItem("Retro Poster", "retroposter", decoration, gamers, 50, 0, Mod(gamers.interestVariable, 15, true));
+            Item retroPoster = NewItem("Retro Poster", "retroposter", decoration, gamers, 50, 0, Mod(gamers.interestVariable, 15, true),
+                Mod(snack.sellPriceModifier, 1, true));
             retroPoster.instance = Decoration("Retro Poster", "deco_retroposter");
             Item animeFigure = NewItem("Anime Figure", "animefigure", decoration, anime, 80, 0, Mod(anime.interestVariable, 15, true),
                 Mod(Customers, 2, true, When(Days, ConditionType.GreaterOrEqual, 3)));
