@@ -206,7 +206,7 @@ namespace MideLix.CosplayCafe.Singletons
             {
                 foreach (KeyValuePair<string, string> data in gameData.storedData)
                 {
-                    newGameData.SetValue(data.Key, data.Value);
+                    newGameData.storedData[data.Key] = data.Value;
                 }
             }
 
