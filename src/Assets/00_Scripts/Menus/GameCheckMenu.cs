@@ -33,7 +33,7 @@ namespace MideLix.CosplayCafe.Menus
         ///<summary>Resulting processes from the result of the game check.</summary>
         public void CallbackOnCheck(CheckResult result, bool isPlaytesting)
         {
-            exportSaveData.SetActive(false);
+            exportSaveData.SetActive(true);
 
             switch (result)
             {
