@@ -231,11 +231,13 @@ namespace UnityEngine
                     break;
                 case "click":
                     {
-                        GameObject target = FindTarget(rest, true);
+                        // `click NAME right`: the right button, which Unity's input module sends to the same handlers
+                        bool right = rest.EndsWith(" right") && FindObjects(rest).Count == 0;
+                        GameObject target = FindTarget(right ? rest.Substring(0, rest.Length - 6) : rest, true);
                         Pointer(target);
                         // As Unity's input module: the press goes to the first down handler (else click handler) up
                         // the parents; the click only when that same object is the click handler.
-                        var data = new PointerEventData();
+                        var data = new PointerEventData { button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
                         GameObject pressed = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d))
                             ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
                         if (pressed != null)
@@ -278,6 +280,14 @@ namespace UnityEngine
                     break;
                 case "hold":
                     {
+                        // `hold ACTION` alone: down now, held through the next commands until `release ACTION`
+                        if (!rest.Contains(' '))
+                        {
+                            actionsDown.Add(rest);
+                            actionsHeld.Add(rest);
+                            Frame();
+                            break;
+                        }
                         (string action, float seconds) = SplitLast(rest);
                         actionsDown.Add(action);
                         actionsHeld.Add(action);
@@ -288,6 +298,11 @@ namespace UnityEngine
                         Frame();
                         break;
                     }
+                case "release":
+                    actionsHeld.Remove(rest);
+                    actionsUp.Add(rest);
+                    Frame();
+                    break;
                 case "key":
                     if (!Enum.TryParse(rest, true, out KeyCode key)) throw new CommandException("no key " + rest);
                     keysDown.Add(key);
