@@ -46,6 +46,20 @@ namespace MideLix.CosplayCafe.Start
                 Advance("Kai 1 Relationship", kai),
                 UnlockProfile("Kai 1 Profile", kaiMainProfile));
 
+            // Two visits before his request: a loaded game keeps a pending request only while its character's
+            // relationship is 5 or more (GameManager.Start), so Kai asks in the visit that brings it to 5
+            Sequence kaiPractice = NewSequence("Kai Practice", Cast(Caffie, kai),
+                Talk("Kai Practice Conversation",
+                    Line(kai, "kaipractice_01"),
+                    Line(Caffie, "kaipractice_02")),
+                Advance("Kai Practice Relationship", kai));
+
+            Sequence kaiStream = NewSequence("Kai Stream", Cast(Caffie, kai),
+                Talk("Kai Stream Conversation",
+                    Line(kai, "kaistream_01"),
+                    Line(Caffie, "kaistream_02")),
+                Advance("Kai Stream Relationship", kai));
+
             Sequence kai2 = NewSequence("Kai 2", Cast(Caffie, kai),
                 Talk("Kai 2 Conversation",
                     Line(kai, "kai2_01", body: "Cheer", eyes: "Happy", mouth: "Smile"),
@@ -82,7 +96,7 @@ namespace MideLix.CosplayCafe.Start
                     Line(kai, "kaipost_01"),
                     Line(Caffie, "kaipost_02")));
 
-            kai.relationshipSequences = new List<Sequence> { kai1, kai2, kai3 };
+            kai.relationshipSequences = new List<Sequence> { kai1, kaiPractice, kaiStream, kai2, kai3 };
             kai.postRelationshipSequences = new List<Sequence> { kaiPost };
 
             // Mina

@@ -78,7 +78,7 @@ namespace MideLix.CosplayCafe.Start
             Make.Button(card, "Next", canvas.HideRelationshipCard, "ui_next");
             GameObject stampsParent = Make.Node(card, "Stamps");
             var stamps = new List<GameObject>();
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= 5; i++)
             {
                 GameObject stamp = Make.Image(stampsParent, "Stamp " + i, "stamp", false).gameObject;
                 stamp.AddComponent<Animator>().Clip("", 0.5f);
