@@ -23,8 +23,9 @@ namespace MideLix.CosplayCafe.Start
 
             GameObject background = Make.Node((Transform)null, "Background");
             GameObject plant = Make.Image(background, "Plant", "plant").gameObject;
-            plant.AddComponent<Animator>().Clip("Click", 0.5f);
+            plant.AddComponent<Animator>().Clip("Click", 0.5f, "PlayAnimationSound@0");
             plant.AddComponent<BackgroundInteractible>();
+            plant.AddComponent<AnimationSoundEvent>().With(new { soundEvent = "event:/SFX/Plant Rustle" });
             Make.Image(background, "Window", null).gameObject.AddComponent<RandomImage>().With(new
             {
                 sprites = new[] { Content.Sprite("window_sunny"), Content.Sprite("window_rainy"), null }
