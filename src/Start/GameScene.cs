@@ -19,7 +19,9 @@ namespace MideLix.CosplayCafe.Start
     {
         public static void Build()
         {
-            Make.Node((Transform)null, "Main Camera").AddComponent<CameraController>();
+            GameObject camera = Make.Node((Transform)null, "Main Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<CameraController>();
 
             GameObject background = Make.Node((Transform)null, "Background");
             GameObject plant = Make.Image(background, "Plant", "plant").gameObject;

@@ -76,7 +76,7 @@ namespace MideLix.CosplayCafe.Start
             GameObject fadeCanvas = Make.Node(global, "Fade Canvas");
             fadeCanvas.AddComponent<Canvas>();
             GameObject fade = Make.Node(fadeCanvas, "Fade");
-            fade.AddComponent<Image>();
+            fade.AddComponent<Image>().sprite = Content.Sprite("fade");
             fade.AddComponent<Animator>().Clip("Fade In", 0.75f).Clip("Fade Out", 0.75f);
 
             GameObject saveIndicator = Make.Node(global, "Save Indicator", false);

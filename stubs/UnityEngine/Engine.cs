@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
@@ -430,6 +431,8 @@ namespace UnityEngine
         static string Describe(GameObject go)
         {
             string name = go.name;
+            var camera = go.GetComponent<Camera>();
+            if (camera != null && camera.enabled && go.transform.localPosition != Vector3.zero) return name + " moved " + (Vector2)go.transform.localPosition;
             var toggle = go.GetComponent<UI.Toggle>();
             if (toggle != null && toggle.enabled) return (toggle.isOn ? "[x] " : "[ ] ") + name + (toggle.IsInteractable() ? "" : " (disabled)");
             var button = go.GetComponent<UI.Button>();
@@ -445,7 +448,8 @@ namespace UnityEngine
             if (text != null && text.enabled)
             {
                 string visible = text.VisibleText();
-                if (visible.Length > 0) return name + ": \"" + visible + "\"" + ColorNote(text.color);
+                Match tag = Regex.Match(text.text, "^<color=(#[0-9A-Fa-f]{6,8})>");
+                if (visible.Length > 0) return name + ": \"" + visible + "\"" + (tag.Success ? " " + tag.Groups[1].Value.ToUpperInvariant() : ColorNote(text.color));
             }
             var image = go.GetComponent<UI.Image>();
             if (image != null && image.enabled && image.sprite != null)
