@@ -76,6 +76,8 @@ namespace MideLix.CosplayCafe.Start
 
             Item houseBlend = NewItem("House Blend", "houseblend", coffee, null, 0, 4);
             Item matcha = NewItem("Matcha Latte", "matcha", coffee, anime, 60, 7, Mod(anime.interestVariable, 10, true));
+            // A coffee that sells nothing: the coffee slot is never empty, and a café that sells nothing ends badly
+            Item tapWater = NewItem("Tap Water", "tapwater", coffee, null, 0, 0);
             Item cookies = NewItem("Cookies", "cookies", snack, null, 0, 2);
             Item onigiri = NewItem("Onigiri", "onigiri", snack, null, 40, 4, Mod(gamers.interestVariable, 5, true), Mod(anime.interestVariable, 5, true));
             onigiri.randomVariablesToPick = 1;
@@ -135,7 +137,7 @@ namespace MideLix.CosplayCafe.Start
             Reference = Asset<Reference>("Game Reference");
             Reference.groups = new List<Group> { gamers, anime, uninterested };
             Reference.characters = new List<Character> { kai, mina };
-            Reference.items = new List<Item> { houseBlend, matcha, cookies, onigiri, retroPoster, animeFigure };
+            Reference.items = new List<Item> { houseBlend, matcha, cookies, onigiri, retroPoster, animeFigure, tapWater };
             Reference.itemTypes = new List<ItemType> { coffee, snack, decoration };
             Reference.managementEvents = new List<ManagementEvent> { rainyDay, convention };
             Reference.CG = new List<CG> { kaiCG };

@@ -102,7 +102,8 @@ namespace MideLix.CosplayCafe.Start
                 Advance("Mina 1 Relationship", mina),
                 UnlockProfile("Mina 1 Profile", minaMainProfile));
 
-            Sequence mina2 = NewSequence("Mina 2", Cast(Caffie, mina),
+            Sequence mina2 = NewSequence("Mina 2", Cast(Caffie),
+                ChangeActors("Mina 2 Arrives", add: Cast(mina)),
                 Talk("Mina 2 Conversation",
                     Line(mina, "mina2_01"),
                     Line(Caffie, "mina2_02"),

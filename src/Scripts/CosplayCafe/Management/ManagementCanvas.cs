@@ -291,7 +291,7 @@ namespace MideLix.CosplayCafe.Management
                 Item item = gameManager.equippedItems.Find(x => x.slot == display.slot).item;
 
                 // If empty, hide the price
-                if (item == null)
+                if (item == null || item.itemSellPrice == 0)
                 {
                     Transform priceT = display.button.transform.Find("Item Price");
 
