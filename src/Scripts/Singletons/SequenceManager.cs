@@ -157,7 +157,6 @@ namespace MideLix.CosplayCafe.Singletons
                     timeHolding = 0;
                     GlobalManager.Instance.Cursor.ChangeTimer(0f, holdingFastForwardTime - 0.4f);
                     textProcessor.SetFastForward(false);
-                    textProcessor.SetTextTypeMode(false);
                 }
             }
         }

@@ -1,0 +1,282 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using MideLix.CosplayCafe.Data;
+using MideLix.CosplayCafe.Sequences;
+using MideLix.CosplayCafe.Singletons;
+using MideLix.CosplayCafe.Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MideLix.CosplayCafe.Tests
+{
+    /// <summary>J9 and J10: the special customers and their sequences, the days and the endings.</summary>
+    public class SequenceTests
+    {
+        /// <summary>Keeps, frame by frame, the fullest hold timer of the cursor and the farthest shake of the camera.</summary>
+        private class Probe : MonoBehaviour
+        {
+            public float timer, shake;
+
+            private void Update()
+            {
+                timer = Math.Max(timer, GlobalManager.Instance.transform.Find("Cursor/Cursor Timer").GetComponent<Image>().fillAmount);
+                Vector3 camera = FindObjectOfType<CameraController>().transform.localPosition;
+                shake = Math.Max(shake, Math.Abs(camera.x) + Math.Abs(camera.y));
+            }
+        }
+
+        private static Character Kai => Content.Reference.characters[0];
+        private static Character Mina => Content.Reference.characters[1];
+
+        private static float Get(Variable variable) => GameManager.Instance.GetVariableValue(variable);
+
+        private static void Set(Variable variable, float value) => GameManager.Instance.SetVariableValue(variable, value);
+
+        private static GameRun NewGame()
+        {
+            var game = new GameRun();
+            game.ToTitle();
+            game.ToFirstDay();
+            return game;
+        }
+
+        /// <summary>From a management day to the special customer of the one group left interested.</summary>
+        private static string Customer(GameRun game, int group)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Set(Content.Reference.groups[i].interestVariable, i == group ? 40 : 0);
+            }
+            return game.Do("click Start Day", "wait 5", "until Continue", "click Continue", "until Dialogue", "wait 3", "screen");
+        }
+
+        /// <summary>Reads and clicks on through the sequence until the next day, an ending's offer or the title.</summary>
+        private static string Through(GameRun game)
+        {
+            string shown = "";
+            for (int i = 0; i < 30; i++)
+            {
+                string screen = game.Screen();
+                shown += screen;
+                if (screen.Contains("[Start Day]") || screen.Contains("[Yes]") || screen.Contains("[Play]"))
+                {
+                    return shown + game.Do("wait 5");
+                }
+                string button = new[] { "Next", "CG Close", "OK" }.FirstOrDefault(b => screen.Contains("[" + b + "]"));
+                shown += game.Do(button == null ? "press UISubmit" : "click " + button, "wait 1.5");
+            }
+            return shown;
+        }
+
+        [Fact]
+        public void KaisFirstVisitHidesHisNameUnlocksATermAndAdvancesTheRelationship()
+        {
+            using var game = NewGame();
+            game.Do("sounds");
+            string first = Customer(game, 0);
+            Assert.Contains("Dialogue: \"Hey. Is this the cosplay café? Huh, nice place.\"", first);
+            Assert.Contains("Right Name Box <namebox_kai>\n      Name: \"???\"", first);
+            string sounds = game.Do("sounds");
+            Assert.Contains("parameter Phase=1 event:/Music/Gamers", sounds);
+            Assert.Contains("play event:/Voices/Kai x10", sounds);
+
+            string shown = Through(game);
+            Assert.Contains("Notification Body: \"Speedrun\"", shown);
+            Assert.Contains("Dialogue: \"He seems nice. I hope he comes back.\" #284A74", shown);
+            Assert.Contains("Relationship Text: \"Relationship up!\"", shown);
+            Assert.Contains("Stamp 1 <stamp>", shown);
+            Assert.DoesNotContain("Stamp 2", shown);
+            Assert.Contains("Notification Body: \"Kai's profile\"", shown);
+            Assert.Equal(2, Get(Kai.relationshipVariable));
+            Assert.True(GlobalManager.Instance.ContainsTerm(Content.Reference.terms[0]));
+            Assert.Contains("Day: \"Day 2\"", game.Screen());
+        }
+
+        [Fact]
+        public void TheNextDayIsSavedAndDayFourteenEndsWellIntoEndlessMode()
+        {
+            using var game = NewGame();
+            Customer(game, 2);
+            Through(game);
+            Assert.Contains("Day: \"Day 2\"", game.Screen());
+            GameData saved = SaveDataManager.LoadData("HotCoffee.dat");
+            Assert.Equal(1f, saved.ReturnValue<float>("var_days"));
+            Assert.True(saved.Contains("active_managementevent"));
+
+            Set(Content.Days, 14);
+            Set(Content.TotalMoneyEarned, 300);
+            string ending = Customer(game, 2) + Through(game);
+            Assert.Contains("Dialogue: \"Caffie! It's been fourteen days, and the café made it!\"", ending);
+            Assert.Contains("[Yes]", ending);
+            Assert.Contains("Notification Title: \"New record!\"", ending);
+            Assert.Equal(300, SaveDataManager.LoadData("CaffiesJournal.dat").ReturnValue<int>("highscore_money_earned"));
+
+            game.Do("click Yes", "until Start Day", "wait 5");
+            Assert.True(File.Exists(Path.Combine(game.SaveFolder, "BigChug.dat")));
+            Assert.True(GameManager.Instance.GetFlagValue(Content.EndlessFlag));
+            Assert.Contains("Day: \"Day 15\"", game.Screen());
+        }
+
+        [Fact]
+        public void TheSequenceFollowsTheRelationshipThenThePostSequencesAndUninterestedBringsItsOwn()
+        {
+            using var game = NewGame();
+            game.Do("sounds");
+            string shown = Customer(game, 2);
+            Assert.Matches("Dialogue: \"Nobody special came in today.*\" #284A74", shown);
+            Assert.DoesNotContain("start event:/Music/", game.Do("sounds"));
+            Through(game);
+
+            SequenceManager manager = GameManager.Instance.SequenceManager;
+            FieldInfo active = typeof(SequenceManager).GetField("activeSequence", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            string Picked(int group, Character character, float relationship)
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Set(Content.Reference.groups[i].interestVariable, i == group ? 40 : 0);
+                }
+                Set(character.relationshipVariable, relationship);
+                manager.PickCharacterSequence();
+                return ((Sequence)active.GetValue(manager)).name;
+            }
+
+            Assert.Equal("Kai 1", Picked(0, Kai, 1));
+            Assert.Equal("Kai 2", Picked(0, Kai, 2));
+            Assert.Equal("Kai 3", Picked(0, Kai, 3));
+            Assert.Equal("Kai Post", Picked(0, Kai, 4));
+            Assert.Equal("Mina 2", Picked(1, Mina, 2));
+            Assert.Equal("Mina Post", Picked(1, Mina, 5));
+            Assert.Equal("Uninterested", Picked(2, Kai, 1));
+        }
+
+        [Fact]
+        public void KaisRequestStartsWithItsDialogThenBranchesToWaitingAndToThanksWithThePoster()
+        {
+            using var game = NewGame();
+            Probe probe = new GameObject("Probe").AddComponent<Probe>();
+            GlobalManager.Instance.Settings.showCG = false;
+            GlobalManager.Instance.Settings.textSpeed = 0f;
+            Set(Kai.relationshipVariable, 2);
+            game.Do("sounds");
+            string kai2 = Customer(game, 0) + Through(game);
+            Assert.DoesNotContain("Voices/Kai", game.Do("sounds"));
+            Assert.DoesNotContain("CG Image", kai2);
+            Assert.Contains("Notification Body: \"Kai's Record Run\"", kai2);
+            Assert.Contains("Dialog Text: \"Kai would love a Retro Poster in the café. Equip it as a decoration before he comes back.\"", kai2);
+            Assert.DoesNotContain("Divisor Line", kai2);
+            Request request = Content.Reference.requests[0];
+            Assert.Contains(request, GameManager.Instance.requests);
+
+            game.Do("click Decoration Slot", "wait 0.5", "hover Item Button(Clone)", "wait 0.5");
+            string grid = game.Screen();
+            Assert.Contains("Required <required>", grid);
+            Assert.Contains("Required Text: \"Kai asked for this!\"", grid);
+            game.Do("leave Item Button(Clone)", "click Selection Grid(Clone)", "wait 0.5");
+
+            string waiting = Customer(game, 0) + Through(game);
+            Assert.Contains("Dialogue: \"No poster yet, huh? That's okay, I can wait.\"", waiting);
+            Assert.Equal(3, Get(Kai.relationshipVariable));
+            Assert.Contains(request, GameManager.Instance.requests);
+
+            game.Do("click Decoration Slot", "wait 0.5", "click Item Button(Clone)", "wait 0.5", "click Item Button(Clone)", "wait 0.5");
+            Assert.Contains("Dialogue: \"Whoa, is that a retro poster? You actually put it up!\"", Customer(game, 0));
+            float money = Get(Content.Money);
+            for (int i = 0; i < 4; i++)
+            {
+                game.Do("press UISubmit", "wait 1");
+            }
+            string card = game.Do("wait 2", "screen");
+            Assert.Contains("Relationship Text: \"Relationship complete!\"", card);
+            Assert.Contains("Stamp 3 <stamp>", card);
+            Assert.True(probe.shake > 0);
+            Assert.Equal(money + 50, Get(Content.Money));
+            Assert.Equal(4, Get(Kai.relationshipVariable));
+            Assert.DoesNotContain(request, GameManager.Instance.requests);
+        }
+
+        [Fact]
+        public void TheEndingFollowsTheMoneyEarnedAndTheBadOneReturnsToTheTitle()
+        {
+            using var game = NewGame();
+            Set(Content.TotalMoneyEarned, 299);
+            Assert.False(Content.GoodEnding.CheckIfValidEvent());
+            Set(Content.TotalMoneyEarned, 300);
+            Assert.True(Content.GoodEnding.CheckIfValidEvent());
+
+            Set(Content.TotalMoneyEarned, 299);
+            Set(Content.Days, 14);
+            string ending = Customer(game, 2) + game.Do("press UISubmit", "wait 4", "screen") + Through(game);
+            Assert.Contains("Dialogue: \"Fourteen days are over...\"", ending);
+            Assert.Contains("Fade <fade> (Fade Out)", ending);
+            Assert.Contains("Money Earned Highscore: \"299$\"", game.Do("until Play", "wait 1", "screen"));
+        }
+
+        [Fact]
+        public void AHighscoreIsKeptOnlyWhenBeaten()
+        {
+            using var game = NewGame();
+            GlobalManager.Instance.globalData.SetValue("highscore_money_final", 150);
+            GlobalManager.Instance.globalData.SetValue("highscore_money_earned", 0);
+            Set(Content.Money, 120);
+            Set(Content.TotalMoneyEarned, 10);
+            GlobalManager.Instance.CheckForHighscore();
+            string shown = game.Do("wait 0.1", "screen");
+            GameData journal = SaveDataManager.LoadData("CaffiesJournal.dat");
+            Assert.Equal(150, journal.ReturnValue<int>("highscore_money_final"));
+            Assert.Equal(10, journal.ReturnValue<int>("highscore_money_earned"));
+            Assert.Contains("Notification Body: \"Most money earned in a game.\"", shown);
+            Assert.DoesNotContain("Most money at the end", game.Do("wait 3", "screen"));
+
+            Set(Content.Money, 200);
+            GlobalManager.Instance.CheckForHighscore();
+            Assert.Equal(200, SaveDataManager.LoadData("CaffiesJournal.dat").ReturnValue<int>("highscore_money_final"));
+            Assert.Contains("Notification Body: \"Most money at the end of a game.\"", game.Do("wait 0.1", "screen"));
+        }
+
+        [Fact]
+        public void TheRelationshipCardStampsEachPhaseAndCompletesOnTheLast()
+        {
+            using var game = NewGame();
+            GameManager.Instance.GameCanvas.AdvanceRelationship(Mina);
+            string first = game.Do("wait 0.1", "screen");
+            Assert.Contains("Relationship Text: \"Relationship up!\"", first);
+            Assert.Contains("Name: \"Mina\"", first);
+            Assert.Contains("Stamp 1 <stamp>", first);
+            Assert.DoesNotContain("Stamp 2", first);
+
+            Set(Mina.relationshipVariable, 2);
+            GameManager.Instance.GameCanvas.AdvanceRelationship(Mina);
+            string last = game.Do("wait 0.1", "screen");
+            Assert.Contains("Relationship Text: \"Relationship complete!\"", last);
+            Assert.Contains("Stamp 2 <stamp>", last);
+            Assert.DoesNotContain("Stamp 3", last);
+        }
+
+        [Fact]
+        public void AClickCompletesTheMessageTheNextGoesOnQuickClicksExplainAndHoldingFastForwards()
+        {
+            using var game = new GameRun();
+            game.ToTitle();
+            string typing = game.Do("click Play", "until Dialogue", "wait 0.4", "screen", "wait 0.1", "screen");
+            Assert.Contains("Dialogue: \"Good morning,\"", typing);
+            Assert.Contains("Dialogue: \"Good morning, \"", typing);
+            string skipped = game.Do("hold UISubmit 0.1", "screen");
+            Assert.Contains("Dialogue: \"Good morning, and welcome to the Whipped and Steamy Cosplay Café!\"\n", skipped);
+            Assert.Contains("Next Indicator", skipped);
+            Assert.Contains("Dialogue: \"Well", game.Do("press UISubmit", "wait 0.2", "screen"));
+
+            string clicks = game.Do("press UISubmit", "press UISubmit", "press UISubmit", "press UISubmit", "screen");
+            Assert.Contains("Fast Forward Info: \"Hold to fast-forward the conversation.\"", clicks);
+
+            Probe probe = new GameObject("Probe").AddComponent<Probe>();
+            game.Do("wait 3", "sounds");
+            game.Do("hold UISubmit 3", "wait 2");
+            Assert.Equal(1f, probe.timer);
+            Assert.Contains("[OK]", game.Screen());
+        }
+    }
+}
