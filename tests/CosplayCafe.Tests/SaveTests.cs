@@ -82,7 +82,7 @@ namespace MideLix.CosplayCafe.Tests
         public void ContinuingTheStoryRestoresTheSavedDay()
         {
             string home, saved, overlay;
-            using (var first = new GameRun(seed: "6"))
+            using (var first = new GameRun(seed: "1"))
             {
                 home = first.Home;
                 first.ToTitle();
@@ -99,7 +99,7 @@ namespace MideLix.CosplayCafe.Tests
                 first.Do("quit");
             }
 
-            using var game = new GameRun(home, seed: "6");
+            using var game = new GameRun(home, seed: "1");
             game.ToTitle();
             string loaded = game.Do("click Play", "wait 1", "click Continue Story", "until Start Day 30", "wait 5", "screen");
             Assert.DoesNotContain("Text Box", loaded);

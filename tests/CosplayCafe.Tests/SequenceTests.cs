@@ -145,9 +145,10 @@ namespace MideLix.CosplayCafe.Tests
             }
 
             Assert.Equal("Kai 1", Picked(0, Kai, 1));
-            Assert.Equal("Kai 2", Picked(0, Kai, 2));
-            Assert.Equal("Kai 3", Picked(0, Kai, 3));
-            Assert.Equal("Kai Post", Picked(0, Kai, 4));
+            Assert.Equal("Kai Practice", Picked(0, Kai, 2));
+            Assert.Equal("Kai 2", Picked(0, Kai, 4));
+            Assert.Equal("Kai 3", Picked(0, Kai, 5));
+            Assert.Equal("Kai Post", Picked(0, Kai, 6));
             Assert.Equal("Mina 2", Picked(1, Mina, 2));
             Assert.Equal("Mina Post", Picked(1, Mina, 5));
             Assert.Equal("Uninterested", Picked(2, Kai, 1));
@@ -160,7 +161,7 @@ namespace MideLix.CosplayCafe.Tests
             Probe probe = new GameObject("Probe").AddComponent<Probe>();
             GlobalManager.Instance.Settings.showCG = false;
             GlobalManager.Instance.Settings.textSpeed = 0f;
-            Set(Kai.relationshipVariable, 2);
+            Set(Kai.relationshipVariable, 4);
             game.Do("sounds");
             string kai2 = Customer(game, 0) + Through(game);
             Assert.DoesNotContain("Voices/Kai", game.Do("sounds"));
@@ -179,7 +180,7 @@ namespace MideLix.CosplayCafe.Tests
 
             string waiting = Customer(game, 0) + Through(game);
             Assert.Contains("Dialogue: \"No poster yet, huh? That's okay, I can wait.\"", waiting);
-            Assert.Equal(3, Get(Kai.relationshipVariable));
+            Assert.Equal(5, Get(Kai.relationshipVariable));
             Assert.Contains(request, GameManager.Instance.requests);
 
             game.Do("click Decoration Slot", "wait 0.5", "click Item Button(Clone)", "wait 0.5", "click Item Button(Clone)", "wait 0.5");
@@ -191,10 +192,10 @@ namespace MideLix.CosplayCafe.Tests
             }
             string card = game.Do("wait 2", "screen");
             Assert.Contains("Relationship Text: \"Relationship complete!\"", card);
-            Assert.Contains("Stamp 3 <stamp>", card);
+            Assert.Contains("Stamp 5 <stamp>", card);
             Assert.True(probe.shake > 0);
             Assert.Equal(money + 50, Get(Content.Money));
-            Assert.Equal(4, Get(Kai.relationshipVariable));
+            Assert.Equal(6, Get(Kai.relationshipVariable));
             Assert.DoesNotContain(request, GameManager.Instance.requests);
         }
 
