@@ -64,6 +64,18 @@ namespace MideLix.CosplayCafe.Tests
             return shown + Do("click OK", "until Start Day", "wait 4");
         }
 
+        /// <summary>Writes a save file of these values, as the game saves it.</summary>
+        public static MideLix.CosplayCafe.Singletons.GameData Save(string file, params (string key, object value)[] values)
+        {
+            var data = MideLix.CosplayCafe.Singletons.SaveDataManager.CreateNewData();
+            foreach (var (key, value) in values)
+            {
+                data.SetValue(key, value);
+            }
+            MideLix.CosplayCafe.Singletons.SaveDataManager.SaveData(data, file);
+            return data;
+        }
+
         public void Dispose()
         {
             Engine.End();

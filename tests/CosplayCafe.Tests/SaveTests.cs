@@ -34,17 +34,6 @@ namespace MideLix.CosplayCafe.Tests
             game.Do("wait 5");
         }
 
-        static GameData Save(string file, params (string key, object value)[] values)
-        {
-            GameData data = SaveDataManager.CreateNewData();
-            foreach (var (key, value) in values)
-            {
-                data.SetValue(key, value);
-            }
-            SaveDataManager.SaveData(data, file);
-            return data;
-        }
-
         /// <summary>Back to the title, which reads the saves again.</summary>
         static string Title(GameRun game)
         {
@@ -131,8 +120,8 @@ namespace MideLix.CosplayCafe.Tests
                 (story, endless, "Continue Endless", false)
             })
             {
-                Save("HotCoffee.dat", storyFile);
-                Save("BigChug.dat", endlessFile);
+                GameRun.Save("HotCoffee.dat", storyFile);
+                GameRun.Save("BigChug.dat", endlessFile);
                 string shown = Title(game) + game.Do("click Play", "wait 1", "click " + button, "until Game Manager 10", "wait 5", "screen");
                 Assert.Equal(wrong, shown.Contains("Wrong Save Text: \"This save file is of another kind.\""));
                 Assert.Equal(!wrong, shown.Contains("Day: \"Day 21\""));
@@ -147,8 +136,8 @@ namespace MideLix.CosplayCafe.Tests
             {
                 home = game.Home;
                 game.ToTitle();
-                Save("HotCoffee.dat", ("flag_intro", true), ("flag_isendless", false), ("var_days", 3f));
-                Save("CaffiesJournal.dat", ("is_globaldata", true), ("terms_unlocked", new List<string> { "term_kawaii" }));
+                GameRun.Save("HotCoffee.dat", ("flag_intro", true), ("flag_isendless", false), ("var_days", 3f));
+                GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("terms_unlocked", new List<string> { "term_kawaii" }));
                 string wag = Path.Combine(home, "saves.wag");
                 game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + wag, "click Export Saves");
                 using (ZipFile zip = ZipFile.Read(wag))
@@ -183,7 +172,7 @@ namespace MideLix.CosplayCafe.Tests
         {
             using var game = new GameRun();
             game.ToTitle();
-            Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 1f));
+            GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 1f));
             string wag = Path.Combine(game.Home, "import.wag");
             using (ZipFile zip = new ZipFile())
             {
@@ -191,8 +180,8 @@ namespace MideLix.CosplayCafe.Tests
                 zip.AddEntry("../outside.dat", new byte[] { 1 });
                 zip.Save(wag);
             }
-            Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 7f));
-            Save("BigChug.dat", ("flag_isendless", true));
+            GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 7f));
+            GameRun.Save("BigChug.dat", ("flag_isendless", true));
 
             string log = game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + wag, "click Import Saves", "wait 3");
             Assert.Contains("[warning] Skipping archive entry outside the save folder: ../outside.dat", log);
@@ -237,7 +226,7 @@ namespace MideLix.CosplayCafe.Tests
                 first.ToTitle();
                 old = Path.Combine(Directory.GetParent(first.SaveFolder).FullName, "Cosplay Cafe");
                 Directory.CreateDirectory(old);
-                Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 5f));
+                GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 5f));
                 File.Move(Path.Combine(first.SaveFolder, "HotCoffee.dat"), Path.Combine(old, "HotCoffee.dat"));
                 first.Do("quit");
             }
@@ -245,7 +234,7 @@ namespace MideLix.CosplayCafe.Tests
             using (var second = new GameRun(home))
             {
                 Assert.Contains("Day: \"Day 6\"", second.ToTitle() + second.Do("click Play", "wait 1", "screen"));
-                Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 8f));
+                GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 8f));
                 second.Do("quit");
             }
 

@@ -104,16 +104,8 @@ namespace MideLix.CosplayCafe.Tests
                 Assert.DoesNotContain("? timed out", first.Do("click Play", "until Text Box 10"));
                 Assert.DoesNotContain("Saves Dialog", first.Screen());
 
-                GameData story = SaveDataManager.CreateNewData();
-                story.SetValue("var_days", 2f);
-                story.SetValue("var_money", 150f);
-                story.SetValue("flag_isendless", false);
-                SaveDataManager.SaveData(story, "HotCoffee.dat");
-                GameData journal = SaveDataManager.CreateNewData();
-                journal.SetValue("is_globaldata", true);
-                journal.SetValue("highscore_money_earned", 640);
-                journal.SetValue("highscore_money_final", 700);
-                SaveDataManager.SaveData(journal, "CaffiesJournal.dat");
+                GameRun.Save("HotCoffee.dat", ("var_days", 2f), ("var_money", 150f), ("flag_isendless", false));
+                GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("highscore_money_earned", 640), ("highscore_money_final", 700));
                 first.Do("quit");
             }
 
