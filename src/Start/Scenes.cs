@@ -171,12 +171,7 @@ namespace MideLix.CosplayCafe.Start
             PauseMenu pause = page.AddComponent<PauseMenu>();
             Make.Label(page, "Pause Title", "ui_pause_title");
 
-            GameObject sticker = Make.Node(page, "Highscores");
-            Make.Label(sticker, "Highscores Title", "ui_highscores");
-            Make.Label(sticker, "Money Earned Label", "ui_highscore_moneyearned");
-            TMPro.TextMeshProUGUI earned = Make.Text(sticker, "Money Earned Highscore");
-            Make.Label(sticker, "Money Final Label", "ui_highscore_moneyfinal");
-            TMPro.TextMeshProUGUI final = Make.Text(sticker, "Money Final Highscore");
+            var (sticker, earned, final) = HighscoreSticker(page);
 
             Button title = Make.Button(page, "Return To Title", pause.ReturnToTitle, "ui_returntitle");
             title.gameObject.AddComponent<CanvasGroup>();
@@ -342,12 +337,7 @@ namespace MideLix.CosplayCafe.Start
             Make.Button(canvas, "Website", () => title.OpenURL("http://studio.example/games/whipped-and-steamy"), "ui_website");
             Make.Button(canvas, "Twitter", () => title.OpenURL("https://twitter.example/midelixstudio"), "ui_twitter");
 
-            GameObject sticker = Make.Node(canvas, "Highscores", false);
-            Make.Label(sticker, "Highscores Title", "ui_highscores");
-            Make.Label(sticker, "Money Earned Label", "ui_highscore_moneyearned");
-            TMPro.TextMeshProUGUI earned = Make.Text(sticker, "Money Earned Highscore");
-            Make.Label(sticker, "Money Final Label", "ui_highscore_moneyfinal");
-            TMPro.TextMeshProUGUI final = Make.Text(sticker, "Money Final Highscore");
+            var (sticker, earned, final) = HighscoreSticker(canvas, false);
 
             GameObject dialog = Make.Node(canvas, "Saves Dialog", false);
             Make.Fader(dialog);
@@ -374,6 +364,17 @@ namespace MideLix.CosplayCafe.Start
                 dayVariable = Content.Days,
                 moneyVariable = Content.Money
             });
+        }
+
+        /// <summary>The highscores sticker of the title and the pause page.</summary>
+        static (GameObject, TMPro.TextMeshProUGUI, TMPro.TextMeshProUGUI) HighscoreSticker(GameObject parent, bool active = true)
+        {
+            GameObject sticker = Make.Node(parent, "Highscores", active);
+            Make.Label(sticker, "Highscores Title", "ui_highscores");
+            Make.Label(sticker, "Money Earned Label", "ui_highscore_moneyearned");
+            TMPro.TextMeshProUGUI earned = Make.Text(sticker, "Money Earned Highscore");
+            Make.Label(sticker, "Money Final Label", "ui_highscore_moneyfinal");
+            return (sticker, earned, Make.Text(sticker, "Money Final Highscore"));
         }
 
         /// <summary>A save's box: child 1 is the left page with the day and the money.</summary>
