@@ -247,7 +247,7 @@ namespace MideLix.CosplayCafe.Start
             Make.Label(helpDialog, "Help Dialog Text", "ui_helpdialog_info");
             Make.Button(helpDialog, "Close Help", canvas.CloseHelpDialog, "ui_close");
 
-            Make.Button(set, "Start Day", SingletonStartDay, "ui_startday");
+            Make.Button(set, "Start Day", go.GetComponent<ManagementPhase>().StartDay, "ui_startday");
 
             RectTransform itemTooltip = (RectTransform)Make.Image(canvasObject, "Item Tooltip", "tooltip", false).transform;
             Make.Label(itemTooltip.gameObject, "Item Name", "");
@@ -299,11 +299,6 @@ namespace MideLix.CosplayCafe.Start
                 iconPrefab = MarketIcon(),
                 groupTooltip
             });
-        }
-
-        static void SingletonStartDay()
-        {
-            SingletonBehaviour<GameManager>.Instance.ManagementPhase.StartDay();
         }
 
         /// <summary>A slot: 0 frame, 1 item icon, 2 item name, 3 "Item Price" (normal, modified), 4 "Novelty", 5 its clear button.</summary>

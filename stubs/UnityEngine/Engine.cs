@@ -134,7 +134,6 @@ namespace UnityEngine
             }
 
             ProcessDestroyQueue();
-            Input.EndFrame();
             actionsDown.Clear();
             actionsUp.Clear();
             keysDown.Clear();

@@ -26,7 +26,5 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
 
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
-
-        internal static void EndFrame() { }
     }
 }
