@@ -119,6 +119,8 @@ namespace MideLix.CosplayCafe.Start
             LocalizedText currentDay = Make.Label(transition, "Current Day", "");
             LocalizedText nextPhase = Make.Label(transition, "Next Phase", "");
             LocalizedText nextDay = Make.Label(transition, "Next Day", "");
+            transition.AddComponent<Canvas>().sortingOrder = 10;
+            transition.AddComponent<Image>();
             transition.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = transition });
             Animator transitionAnimator = transition.AddComponent<Animator>();
             foreach (string phase in new[] { "Intro", "Management", "Breakdown", "Customer" })
@@ -376,13 +378,14 @@ namespace MideLix.CosplayCafe.Start
             Make.Node(rows, "Rows Header").AddComponent<TMPro.TextMeshProUGUI>();
             BreakdownRow totalRow = Row(rows, "Total Row");
             totalRow.cosplayGroup.key = "ui_total";
-            LocalizedText totalMoney = Make.Label(canvas, "Total Money", "ui_money");
-            Button continueButton = Make.Button(canvas, "Continue", () =>
+            GameObject total = Make.Node(canvas, "Total", false);
+            LocalizedText totalMoney = Make.Label(total, "Total Money", "ui_money");
+            Make.Button(total, "Continue", () =>
             {
                 phase.FinishBreakdownPhase();
                 breakdown.BreakdownPhaseFinished();
-            }, "ui_continue", false);
-            canvas.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = continueButton.gameObject });
+            }, "ui_continue");
+            canvas.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = total });
             canvas.AddComponent<Animator>().Clip("", 0f, "SetGameObjectUnActive").Clip("Fade In", 0.1f, "SetGameObjectUnActive").Clip("Reveal Total", 0.5f, "SetGameObjectActive");
 
             GameObject spriteCamera = Make.Node(go, "Sprite Camera", false);

@@ -104,10 +104,11 @@ namespace MideLix.CosplayCafe.Start
             return dropdown;
         }
 
-        /// <summary>A dialog's animator: it fades in when shown and its "Fade Out" clip ends in hiding it.</summary>
+        /// <summary>A dialog's animator: it fades in when shown; its "Fade Out" clip leaves it non-interactable and ends in hiding it.</summary>
         public static Animator Fader(GameObject dialog, float fadeOut = 0.5f)
         {
-            return HiddenBy(dialog, dialog, "Fade Out", fadeOut);
+            dialog.AddComponent<CanvasGroup>();
+            return HiddenBy(dialog, dialog, "Fade Out", fadeOut).Animates("CanvasGroup.interactable=False");
         }
 
         /// <summary>An animator whose clip of that name ends in hiding the target.</summary>

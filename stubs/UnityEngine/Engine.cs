@@ -391,8 +391,30 @@ namespace UnityEngine
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
                 if (group != null && !group.blocksRaycasts) throw new CommandException(target.name + " does not take the pointer");
             }
+            // As Unity's raycaster: an image on a canvas's own object covers the screen, over the canvases sorted below it.
+            int order = SortingOrder(target.transform);
+            foreach (GameObject go in SceneManager.AllLoadedObjects())
+            {
+                Canvas canvas = go.GetComponent<Canvas>();
+                if (go.activeInHierarchy && canvas != null && canvas.sortingOrder > order && go.GetComponent<UI.Image>()?.enabled == true)
+                {
+                    throw new CommandException(target.name + " is covered by " + go.name);
+                }
+            }
             Input.mousePosition = target.transform.position;
             pointerOverObject = true;
+        }
+
+        /// <summary>The sorting order of the root canvas above the object (0 without one).</summary>
+        static int SortingOrder(Transform t)
+        {
+            int order = 0;
+            for (; t != null; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null) order = canvas.sortingOrder;
+            }
+            return order;
         }
 
         static GameObject FindTarget(string text, bool allowIndex)

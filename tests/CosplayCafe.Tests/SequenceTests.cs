@@ -279,5 +279,21 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Equal(1f, probe.timer);
             Assert.Contains("[OK]", game.Screen());
         }
+
+        [Fact]
+        public void ASecondClickWhileADialogClosesOrThePhaseChangesDoesNothing()
+        {
+            using var game = new GameRun();
+            game.ToTitle();
+            game.Do("click Play", "until Text Box");
+            while (!game.Screen().Contains("[OK]"))
+            {
+                game.Do("press UISubmit", "wait 0.5");
+            }
+            string shown = game.Do("click OK", "click OK", "until Start Day", "wait 5", "click Start Day", "until Continue", "click Continue", "wait 0.3", "click Continue", "wait 4");
+            Assert.DoesNotContain("[exception]", shown);
+            Assert.Contains("? Continue is covered by Transition Canvas", shown);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(game.Screen(), "Body <caffie_body>"));
+        }
     }
 }
