@@ -9,10 +9,10 @@ using MideLix.CosplayCafe.Singletons;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    ///     The sequences and their events. The first message of each conversation names an actor of its sequence
-    ///     (TextProcessor looks its name box and animations up by that actor). TextProcessor looks an actor up only
-    ///     when the speaker changes, so the customers' sequences end with Caffie and begin with the customer: each
-    ///     customer's first line then finds the actor of the sequence that is running.
+    /// The sequences and their events. The first message of each conversation names an actor of its sequence
+    /// (TextProcessor looks its name box and animations up by that actor). TextProcessor looks an actor up only
+    /// when the speaker changes, so the customers' sequences end with Caffie and begin with the customer: each
+    /// customer's first line then finds the actor of the sequence that is running.
     /// </summary>
     public static partial class Content
     {

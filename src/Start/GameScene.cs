@@ -13,7 +13,7 @@ using MideLix.Pools;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    ///     The scene "Game": the café, its managers and their canvases, as its scene file would hold them.
+    /// The scene "Game": the café, its managers and their canvases, as its scene file would hold them.
     /// </summary>
     public static class GameScene
     {

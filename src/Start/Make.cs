@@ -10,7 +10,7 @@ using MideLix.Localization;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    ///     Builds the scenes' objects as Unity's scene and prefab files would hold them.
+    /// Builds the scenes' objects as Unity's scene and prefab files would hold them.
     /// </summary>
     internal static class Make
     {

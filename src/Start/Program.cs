@@ -4,7 +4,7 @@ using UnityEngine;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    ///     The game's start: the player settings, the content, the scenes, then the player loop on the first scene.
+    /// The game's start: the player settings, the content, the scenes, then the player loop on the first scene.
     /// </summary>
     public static class Program
     {

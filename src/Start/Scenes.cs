@@ -13,7 +13,7 @@ using MideLix.Shipyard.Security;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    ///     The scenes "Preloader", "Disclaimer" (with the global object) and "Title", as their scene files would hold them.
+    /// The scenes "Preloader", "Disclaimer" (with the global object) and "Title", as their scene files would hold them.
     /// </summary>
     public static class Scenes
     {

@@ -8,7 +8,7 @@ using MideLix.CosplayCafe.Start;
 namespace MideLix.CosplayCafe.Tests
 {
     /// <summary>
-    ///     The game from its start, in a save folder of its own, played with the console's typed commands.
+    /// The game from its start, in a save folder of its own, played with the console's typed commands.
     /// </summary>
     public sealed class GameRun : IDisposable
     {

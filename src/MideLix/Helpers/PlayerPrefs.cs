@@ -1,7 +1,7 @@
 namespace MideLix.Helpers
 {
     /// <summary>
-    ///     Booleans over UnityEngine.PlayerPrefs, stored as the ints 1 and 0.
+    /// Booleans over UnityEngine.PlayerPrefs, stored as the ints 1 and 0.
     /// </summary>
     public static class PlayerPrefs
     {

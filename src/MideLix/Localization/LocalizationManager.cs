@@ -6,7 +6,7 @@ using UnityEngine;
 namespace MideLix.Localization
 {
     /// <summary>
-    ///     Loads the texts of a language from StreamingAssets/Localization/&lt;name&gt;.json and gives them by key.
+    /// Loads the texts of a language from StreamingAssets/Localization/&lt;name&gt;.json and gives them by key.
     /// </summary>
     public class LocalizationManager : MonoBehaviour
     {

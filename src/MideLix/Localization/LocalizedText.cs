@@ -4,7 +4,7 @@ using UnityEngine;
 namespace MideLix.Localization
 {
     /// <summary>
-    ///     Writes the text of its key, followed by posteriorContent, into the TextMeshProUGUI beside it.
+    /// Writes the text of its key, followed by posteriorContent, into the TextMeshProUGUI beside it.
     /// </summary>
     public class LocalizedText : MonoBehaviour
     {

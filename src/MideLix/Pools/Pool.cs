@@ -5,7 +5,7 @@ using UnityEngine;
 namespace MideLix.Pools
 {
     /// <summary>
-    ///     A value of a pool and its weight in the draw.
+    /// A value of a pool and its weight in the draw.
     /// </summary>
     [Serializable]
     public class PoolVariable
@@ -34,8 +34,8 @@ namespace MideLix.Pools
     public static class Pool
     {
         /// <summary>
-        ///     Draws one value at random in proportion to the weights (those of 0 or less never come up).
-        ///     An empty table, or one without a positive weight, gives default(T); so does a null value.
+        /// Draws one value at random in proportion to the weights (those of 0 or less never come up).
+        /// An empty table, or one without a positive weight, gives default(T); so does a null value.
         /// </summary>
         public static T Fetch<T>(PoolTable table)
         {
@@ -76,7 +76,7 @@ namespace MideLix.Pools
     }
 
     /// <summary>
-    ///     A pool table set in the scene.
+    /// A pool table set in the scene.
     /// </summary>
     public class PoolStandalone : MonoBehaviour
     {

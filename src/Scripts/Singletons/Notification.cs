@@ -1,7 +1,7 @@
 namespace MideLix.CosplayCafe.Singletons
 {
     /// <summary>
-    ///     A notification shown by the global notification window, as localization keys.
+    /// A notification shown by the global notification window, as localization keys.
     /// </summary>
     public struct Notification
     {

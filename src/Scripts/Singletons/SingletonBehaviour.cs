@@ -3,7 +3,7 @@ using UnityEngine;
 namespace MideLix.CosplayCafe.Singletons
 {
     /// <summary>
-    ///     Base of the game's singletons: Instance is the active one, found again when unset or destroyed.
+    /// Base of the game's singletons: Instance is the active one, found again when unset or destroyed.
     /// </summary>
     public class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
     {

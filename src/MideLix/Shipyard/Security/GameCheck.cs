@@ -25,8 +25,8 @@ namespace MideLix.Shipyard.Security
     }
 
     /// <summary>
-    ///     Checks the build against what its endpoint publishes: the current version, whether playtesting is
-    ///     open, and the hosts that a web build may run on.
+    /// Checks the build against what its endpoint publishes: the current version, whether playtesting is
+    /// open, and the hosts that a web build may run on.
     /// </summary>
     public class GameCheck : MonoBehaviour
     {
