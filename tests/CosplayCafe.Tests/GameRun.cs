@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using MideLix.CosplayCafe.Singletons;
 using MideLix.CosplayCafe.Start;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -13,9 +16,12 @@ namespace MideLix.CosplayCafe.Tests
     public sealed class GameRun : IDisposable
     {
         private readonly StringWriter output = new StringWriter();
+        private readonly string seed;
+        private bool disposed;
 
         public GameRun(string home = null, string endpoint = null, string seed = "7")
         {
+            this.seed = seed;
             Home = home ?? Directory.CreateTempSubdirectory("cafe").FullName;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
             Environment.SetEnvironmentVariable("GAMECHECK_ENDPOINT", endpoint);
@@ -64,20 +70,67 @@ namespace MideLix.CosplayCafe.Tests
             return shown + Do("click OK", "until Start Day", "wait 4");
         }
 
-        /// <summary>Writes a save file of these values, as the game saves it.</summary>
-        public static MideLix.CosplayCafe.Singletons.GameData Save(string file, params (string key, object value)[] values)
+        /// <summary>A new story game up to its first management day.</summary>
+        public static GameRun AtFirstDay(string seed = "7")
         {
-            var data = MideLix.CosplayCafe.Singletons.SaveDataManager.CreateNewData();
+            var game = new GameRun(seed: seed);
+            game.ToTitle();
+            game.ToFirstDay();
+            return game;
+        }
+
+        /// <summary>Quits, then starts the game again on the same save folder.</summary>
+        public GameRun Restart(string endpoint = null, string seed = null)
+        {
+            Do("quit");
+            Dispose();
+            return new GameRun(Home, endpoint, seed ?? this.seed);
+        }
+
+        /// <summary>Reads and clicks on through the special customer until the next day, an ending's offer or the title.</summary>
+        public string Through()
+        {
+            string shown = "";
+            for (int i = 0; i < 40; i++)
+            {
+                string screen = Screen();
+                shown += screen;
+                if (screen.Contains("[Start Day]") && !screen.Contains("Text Box") || screen.Contains("[Yes]") || screen.Contains("[Play]"))
+                {
+                    return shown + Do("wait 5");
+                }
+                string button = new[] { "Next", "CG Close", "OK" }.FirstOrDefault(b => screen.Contains("[" + b + "]"));
+                shown += Do(button == null ? "press UISubmit" : "click " + button, "wait 1.5");
+            }
+            return shown;
+        }
+
+        /// <summary>From management, a day: the sales, the breakdown and the special customer, up to the next day.</summary>
+        public string PlayDay()
+        {
+            return Do("click Start Day", "until Continue 90", "wait 1", "click Continue", "until Text Box 30") + Through();
+        }
+
+        /// <summary>Writes a save file of these values, of this version, as the game saves it.</summary>
+        public static GameData Save(string file, params (string key, object value)[] values)
+        {
+            var data = new GameData { storedData = new Dictionary<string, string>() };
+            data.SetValue("game_version", Scenes.GameVersion);
             foreach (var (key, value) in values)
             {
                 data.SetValue(key, value);
             }
-            MideLix.CosplayCafe.Singletons.SaveDataManager.SaveData(data, file);
+            SaveDataManager.SaveData(data, file);
             return data;
         }
 
         public void Dispose()
         {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
             Engine.End();
             Environment.SetEnvironmentVariable("GAMECHECK_ENDPOINT", null);
         }

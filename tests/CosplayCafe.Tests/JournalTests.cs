@@ -13,23 +13,15 @@ namespace MideLix.CosplayCafe.Tests
     /// <summary>J11 to J14: the journal with its pause page, glossary, profiles and settings.</summary>
     public class JournalTests
     {
-        /// <summary>The game up to the title, on a CaffiesJournal.dat holding these values (lists as "a b").</summary>
-        static GameRun Title(string home = null, params (string key, object value)[] journal)
+        /// <summary>The game (a new one when none is given) up to the title, on a CaffiesJournal.dat holding these values (lists as "a b").</summary>
+        static GameRun Title(GameRun game = null, params (string key, object value)[] journal)
         {
-            var game = new GameRun(home);
-            if (journal.Length == 0)
+            game ??= new GameRun();
+            if (journal.Length > 0)
             {
-                game.ToTitle();
-                return game;
+                GameRun.Save("CaffiesJournal.dat", journal.Select(v => (v.key, v.value is string list ? list.Split(' ').ToList() : v.value))
+                    .Prepend(("is_globaldata", true)).ToArray());
             }
-            var data = new GameData { storedData = new Dictionary<string, string>() };
-            data.SetValue("game_version", Scenes.GameVersion);
-            data.SetValue("is_globaldata", true);
-            foreach (var (key, value) in journal)
-            {
-                data.SetValue(key, value is string list ? list.Split(' ').ToList() : value);
-            }
-            SaveDataManager.SaveData(data, "CaffiesJournal.dat");
             game.ToTitle();
             return game;
         }
@@ -67,38 +59,14 @@ namespace MideLix.CosplayCafe.Tests
         }
 
         [Fact]
-        public void GlossaryHidesUnknownTermsAndShowsTheLearnedOnes()
-        {
-            string home;
-            using (var first = Title())
-            {
-                home = first.Home;
-                string before = first.Do("click Journal Button", "click Glossary Tab", "screen");
-                Assert.Equal(new[] { "???", "???", "???" }, Shown(before, "Term Name"));
-                Assert.Contains("Glossary Completion: \"Completion • 0/3 (0%)\"", before);
-                Assert.Contains("Term Info: \"You haven't learned this term yet.\"", before);
-                Assert.Contains("Category Icon <unknown>", before);
-                first.Do("quit");
-            }
-
-            using var game = Title(home, ("terms_unlocked", "term_kawaii term_speedrun"));
-            string after = game.Do("click Journal Button", "click Glossary Tab", "screen");
-            Assert.Equal(new[] { "???", "Kawaii", "Speedrun" }, Shown(after, "Term Name"));
-            Assert.Contains("Glossary Completion: \"Completion • 2/3 (67%)\"", after);
-            Assert.DoesNotContain("Glossary Star", after);
-            string chosen = game.Do("click Term(Clone) 3", "screen");
-            Assert.Contains("Term Title: \"Speedrun\"", chosen);
-            Assert.Contains("Term Category: \"Gamers\"", chosen);
-            Assert.Contains("Category Icon <group_gamers_icon>", chosen);
-            Assert.Contains("Term Info: \"Playing a game from start to finish as fast as possible, often with tricks and shortcuts.\"", chosen);
-        }
-
-        [Fact]
-        public void GlossaryFollowsTheOrderOfTheTextsAndCompletesWithItsStar()
+        public void GlossaryFollowsTheOrderOfTheTextsHidesUnknownTermsAndCompletesWithItsStar()
         {
             using var game = Title(null, ("terms_unlocked", "term_cosplay term_kawaii"));
-            string shown = game.Do("click Journal Button", "click Glossary Tab", "screen");
+            string shown = game.Do("click Journal Button", "click Glossary Tab", "click Term(Clone) 3", "screen");
             Assert.Equal(new[] { "Cosplay", "C", "Kawaii", "K", "???", "S" }, Shown(shown, "(?:Term Name|Letter Text)"));
+            Assert.Contains("Glossary Completion: \"Completion • 2/3 (67%)\"", shown);
+            Assert.Contains("Term Info: \"You haven't learned this term yet.\"", shown);
+            Assert.Contains("Category Icon <unknown>", shown);
             Assert.DoesNotContain("Glossary Star", shown);
 
             // Learned while the journal is closed: opening it again counts it
@@ -108,35 +76,36 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Equal(new[] { "Cosplay", "Kawaii", "Speedrun" }, Shown(complete, "Term Name"));
             Assert.Contains("Glossary Completion: \"Completion • 3/3 (100%)\"", complete);
             Assert.Contains("Glossary Star <star>", complete);
+            string chosen = game.Do("click Term(Clone) 3", "screen");
+            Assert.Contains("Term Title: \"Speedrun\"", chosen);
+            Assert.Contains("Term Category: \"Gamers\"", chosen);
+            Assert.Contains("Category Icon <group_gamers_icon>", chosen);
+            Assert.Contains("Term Info: \"Playing a game from start to finish as fast as possible, often with tricks and shortcuts.\"", chosen);
         }
 
         [Fact]
         public void ProfilesShowPhotosPagesAndTheCGOnceUnlocked()
         {
-            string home;
-            using (var first = Title(null, ("profiles_unlocked", "profile_kai_main")))
-            {
-                home = first.Home;
-                string kai = first.Do("click Journal Button", "click Profiles Tab", "screen");
-                Assert.Contains("Group Name: \"Gamers\"", kai);
-                Assert.Contains("Character Name: \"Kai\"", kai);
-                Assert.Contains("Profile Info: \"Kai is a speedrunner", kai);
-                Assert.Contains("[Page 1] (disabled)", kai);
-                Assert.DoesNotContain("CG Button", kai);
-                Assert.DoesNotContain("Buns Buns Star", kai);
-                string anime = first.Do("click Next Page", "click Photo(Clone)", "screen");
-                Assert.Contains("Group Name: \"Anime Fans\"", anime);
-                Assert.Contains("Photo Name: \"???\"", anime);
-                Assert.Contains("Character Name: \"???\"", anime);
-                Assert.Contains("Character Group: \"Anime Fans\"", anime);
-                Assert.Contains("[Main Profile] (disabled)", anime);
-                Assert.Contains("Profile Info: \"You haven't met this customer yet.", anime);
-                first.Do("quit");
-            }
+            using var first = Title(null, ("profiles_unlocked", "profile_kai_main"));
+            string kai = first.Do("click Journal Button", "click Profiles Tab", "screen");
+            Assert.Contains("Group Name: \"Gamers\"", kai);
+            Assert.Contains("Character Name: \"Kai\"", kai);
+            Assert.Contains("Profile Info: \"Kai is a speedrunner", kai);
+            Assert.Contains("[Page 1] (disabled)", kai);
+            Assert.DoesNotContain("CG Button", kai);
+            Assert.DoesNotContain("Buns Buns Star", kai);
+            string anime = first.Do("click Next Page", "click Photo(Clone)", "screen");
+            Assert.Contains("Group Name: \"Anime Fans\"", anime);
+            Assert.Contains("Photo Name: \"???\"", anime);
+            Assert.Contains("Character Name: \"???\"", anime);
+            Assert.Contains("Character Group: \"Anime Fans\"", anime);
+            Assert.Contains("[Main Profile] (disabled)", anime);
+            Assert.Contains("Profile Info: \"You haven't met this customer yet.", anime);
 
-            using var game = Title(home, ("profiles_unlocked", "profile_kai_main profile_kai_1"), ("cg_unlocked", "cg_kai"));
+            using var game = Title(first.Restart(), ("profiles_unlocked", "profile_kai_main profile_kai_1"), ("cg_unlocked", "cg_kai"));
             string shown = game.Do("click Journal Button", "click Profiles Tab", "screen");
             Assert.Contains("Profiles Completion: \"Completion • 1/2 (50%)\"", shown);
+            Assert.DoesNotContain("Profiles Star", shown);
             Assert.Contains("Buns Buns Star <star>", shown);
             Assert.Contains("Profile Info: \"Kai beat his personal best", game.Do("click Page 1", "screen"));
             Assert.Contains("CG Label: \"Kai's Record Run\"", game.Do("hover CG Button", "screen"));
@@ -147,17 +116,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void ProfilesPageBothWaysAndCountTheCompleteCharacters()
         {
-            string home;
-            using (var first = Title(null, ("profiles_unlocked", "profile_kai_main profile_kai_1 profile_mina_main")))
-            {
-                home = first.Home;
-                string kai = first.Do("click Journal Button", "click Profiles Tab", "screen");
-                Assert.Contains("Profiles Completion: \"Completion • 1/2 (50%)\"", kai);
-                Assert.DoesNotContain("Profiles Star", kai);
-                first.Do("quit");
-            }
-
-            using var game = Title(home, ("profiles_unlocked", "profile_kai_main profile_kai_1 profile_mina_main"), ("cg_unlocked", "cg_kai"));
+            using var game = Title(null, ("profiles_unlocked", "profile_kai_main profile_kai_1 profile_mina_main"), ("cg_unlocked", "cg_kai"));
             string all = game.Do("click Journal Button", "click Profiles Tab", "screen");
             Assert.Contains("Profiles Completion: \"Completion • 2/2 (100%)\"", all);
             Assert.Contains("Profiles Star <star>", all);
@@ -172,21 +131,16 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void SettingsShowWhatTheySetAndAreKeptAfterARestart()
         {
-            string home;
-            using (var first = Title())
-            {
-                home = first.Home;
-                first.Do("click Journal Button", "click Settings Tab", "sounds");
-                string set = first.Do("choose Resolution 0", "click Fullscreen", "click Show CG", "click Screenshaking", "click Autospeed",
-                    "slide Music Volume 0.5", "slide SFX Volume 0.3", "slide Voice Volume 0.2", "sounds", "screen");
-                Assert.Contains("volume bus:/Music 0.5", set);
-                Assert.Contains("volume bus:/SFX 0.3", set);
-                Assert.Contains("volume bus:/SFX Voice 0.2", set);
-                Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
-                first.Do("quit");
-            }
+            using var first = Title();
+            first.Do("click Journal Button", "click Settings Tab", "sounds");
+            string set = first.Do("choose Resolution 0", "click Fullscreen", "click Show CG", "click Screenshaking", "click Autospeed",
+                "slide Music Volume 0.5", "slide SFX Volume 0.3", "slide Voice Volume 0.2", "sounds", "screen");
+            Assert.Contains("volume bus:/Music 0.5", set);
+            Assert.Contains("volume bus:/SFX 0.3", set);
+            Assert.Contains("volume bus:/SFX Voice 0.2", set);
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
 
-            using var game = Title(home);
+            using var game = Title(first.Restart());
             Assert.Contains("volume bus:/Music 0.5", game.Do("sounds"));
             string kept = game.Do("click Journal Button", "click Settings Tab", "screen");
             foreach (string shown in new[] { "Dropdown ▾ 1280x720", "[ ] Fullscreen", "[ ] Show CG", "[ ] Screenshaking", "[x] Autospeed",

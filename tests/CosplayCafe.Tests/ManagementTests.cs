@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using MideLix.CosplayCafe.Data;
 using MideLix.CosplayCafe.Helpers;
@@ -19,32 +18,14 @@ namespace MideLix.CosplayCafe.Tests
             return System.Text.RegularExpressions.Regex.Matches(screen, " Today: \"(\\d+)").Select(m => int.Parse(m.Groups[1].Value)).Chunk(5).ToArray();
         }
 
-        /// <summary>Plays the special customer through, up to the next management day.</summary>
-        static void ToNextDay(GameRun game)
-        {
-            for (int i = 0; i < 40 && !game.Screen().Contains("[Start Day]"); i++)
-            {
-                game.Do("press UISubmit", "wait 1", "click Next", "click OK", "click CG Close");
-            }
-            game.Do("wait 5");
-        }
-
         static Item ItemNamed(string name) => GlobalManager.Instance.reference.items.Find(x => x.name == name);
 
         static BreakdownRow GamersRow() => GameManager.Instance.ManagementPhase.transform.Find("Breakdown Canvas/Rows").GetChild(1).GetComponent<BreakdownRow>();
 
-        static GameRun AtFirstDay()
-        {
-            var game = new GameRun();
-            game.ToTitle();
-            game.ToFirstDay();
-            return game;
-        }
-
         [Fact]
         public void ManagementBuysEquipsRefusesUnequipsAndShowsItsTooltips()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
             game.Do("sounds");
 
             string shown = game.Do("click Coffee Slot", "wait 0.2", "click Item Button(Clone) 2", "wait 0.2", "screen", "sounds");
@@ -79,7 +60,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void StartDaySellsByTheEquippedItemsAndAddsTheProfitToTheMoney()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
 
             // The Retro Poster (50) doubles the snacks' price
             string shown = game.Do("click Decoration Slot", "wait 0.2", "click Item Button(Clone) 1", "wait 0.2", "click Item Button(Clone) 1", "wait 0.2", "screen");
@@ -106,38 +87,32 @@ namespace MideLix.CosplayCafe.Tests
 
             // Kept the next day, the poster loses a novelty star
             game.Do("click Continue");
-            ToNextDay(game);
+            game.Through();
             Assert.Contains("Novelty Star(Clone) <star_off>", game.Screen());
         }
 
         [Fact]
         public void BreakdownFillsRowByRowRunsFastAndShowsYesterdayAfterARestart()
         {
-            string home;
-            int[] dayOne;
-            using (var game = AtFirstDay())
-            {
-                home = game.Home;
-                string early = game.Do("click Start Day", "wait 9", "screen");
-                Assert.Contains("Group: \"Gamers\"", early);
-                Assert.DoesNotContain("Group: \"Anime Fans\"", early);
-                Assert.DoesNotContain("Group: \"Total\"", early);
-                Assert.DoesNotContain("[Continue]", early);
-                string end = game.Do("until Continue 60", "wait 1.5", "screen");
-                Assert.Contains("Profit Last: \"0$\"", end);
-                Assert.Contains("Caffie Sprite <caffie_breakdown> (Celebrating)", end);
-                dayOne = TodayRows(end)[3];
+            using var game = GameRun.AtFirstDay();
+            string early = game.Do("click Start Day", "wait 9", "screen");
+            Assert.Contains("Group: \"Gamers\"", early);
+            Assert.DoesNotContain("Group: \"Anime Fans\"", early);
+            Assert.DoesNotContain("Group: \"Total\"", early);
+            Assert.DoesNotContain("[Continue]", early);
+            string end = game.Do("until Continue 60", "wait 1.5", "screen");
+            Assert.Contains("Profit Last: \"0$\"", end);
+            Assert.Contains("Caffie Sprite <caffie_breakdown> (Celebrating)", end);
+            int[] dayOne = TodayRows(end)[3];
 
-                Assert.DoesNotContain("? timed out", game.Do("click Continue", "until Text Box 10"));
-                Assert.DoesNotContain("Sales Day", game.Screen());
-                ToNextDay(game);
-                string dayTwo = game.Do("click Start Day", "wait 1", "screen");
-                Assert.DoesNotContain("Group: \"Total\"", dayTwo);
-                Assert.DoesNotContain("[Continue]", dayTwo);
-                game.Do("quit");
-            }
+            Assert.DoesNotContain("? timed out", game.Do("click Continue", "until Text Box 10"));
+            Assert.DoesNotContain("Sales Day", game.Screen());
+            game.Through();
+            string dayTwo = game.Do("click Start Day", "wait 1", "screen");
+            Assert.DoesNotContain("Group: \"Total\"", dayTwo);
+            Assert.DoesNotContain("[Continue]", dayTwo);
 
-            using var again = new GameRun(home, seed: "8");
+            using var again = game.Restart(seed: "8");
             again.Do("until Play", "wait 1", "click Play", "wait 1", "click Continue Story", "until Start Day 30", "wait 5");
             again.Do("click Start Day", "wait 5", "sounds");
             Assert.Contains("play event:/SFX/Fast Forward x2", again.Do("hold UISubmit 1.5", "sounds"));
@@ -151,7 +126,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void APurchaseNeedsTheMoneyAndADayDrawsByTheDaysInterestWithItsEvent()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
             GameManager gameManager = GameManager.Instance;
 
             gameManager.SetVariableValue(gameManager.moneyVariable, 59);
@@ -178,7 +153,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void NoveltyRunsOutThenTheUninterestedModifierAppliesInstead()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
             GameManager gameManager = GameManager.Instance;
             ManagementPhase phase = gameManager.ManagementPhase;
             Item poster = ItemNamed("Retro Poster");
@@ -208,7 +183,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void BreakdownShowsZerosOnTheFirstDayThenColoursByComparison()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
             BreakdownCanvas breakdown = GameManager.Instance.ManagementPhase.BreakdownCanvas;
             BreakdownRow row = GamersRow();
             void Day(SalesData sales)
@@ -230,9 +205,9 @@ namespace MideLix.CosplayCafe.Tests
         }
 
         [Fact]
-        public void AnEventWhoseConditionsFailIsNotAssignedAndARandomPickSkipsFailingModifiers()
+        public void AnEventWhoseConditionsFailIsNotAssigned()
         {
-            using var game = AtFirstDay();
+            using var game = GameRun.AtFirstDay();
             GameManager gameManager = GameManager.Instance;
             ManagementEvent convention = GlobalManager.Instance.reference.managementEvents.Find(x => x.name == "Convention");
             PoolTable onlyConvention = new PoolTable();
@@ -246,26 +221,6 @@ namespace MideLix.CosplayCafe.Tests
             gameManager.StartCoroutine(gameManager.TransitionToManagement());
             Assert.Equal(convention, gameManager.ManagementPhase.activeManagementEvent);
             Assert.Contains("Event Name: \"Convention\"", game.Do("wait 5", "screen"));
-
-            // Two of three to pick: one whose condition fails is never applied, none twice
-            Variable customers = gameManager.customersVariable;
-            Item item = ScriptableObject.CreateInstance<Item>();
-            item.randomVariablesToPick = 2;
-            item.variableModifiers = new[]
-            {
-                new VariableModifier { variable = customers, value = 1, temporaryImpact = true, conditions = new[] { new Condition { variable = customers, comparison = ConditionType.Less, value = 0 } } },
-                new VariableModifier { variable = customers, value = 10, temporaryImpact = true },
-                new VariableModifier { variable = customers, value = 100, temporaryImpact = true }
-            };
-            var added = new HashSet<float>();
-            for (int i = 0; i < 30; i++)
-            {
-                float before = gameManager.GetVariableValue(customers, true);
-                item.ApplyModifiers();
-                added.Add(gameManager.GetVariableValue(customers, true) - before);
-            }
-            Assert.Subset(new HashSet<float> { 0, 10, 100, 110 }, added);
-            Assert.Contains(110f, added);
         }
     }
 }

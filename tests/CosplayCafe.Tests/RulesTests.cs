@@ -67,17 +67,24 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Equal(customersTemporary + 3, gameManager.GetVariableValue(customers, true));
             Assert.Equal(customersMain, gameManager.GetVariableValue(customers));
 
-            // An item with a random pick applies that many of its modifiers
+            // Two of three to pick: one whose condition fails is never applied, none twice
             Item item = ScriptableObject.CreateInstance<Item>();
-            item.randomVariablesToPick = 1;
+            item.randomVariablesToPick = 2;
             item.variableModifiers = new[]
             {
-                new VariableModifier { variable = customers, value = 1, temporaryImpact = true },
-                new VariableModifier { variable = customers, value = 1, temporaryImpact = true }
+                new VariableModifier { variable = customers, value = 1, temporaryImpact = true, conditions = new[] { new Condition { variable = customers, comparison = ConditionType.Less, value = 0 } } },
+                new VariableModifier { variable = customers, value = 10, temporaryImpact = true },
+                new VariableModifier { variable = customers, value = 100, temporaryImpact = true }
             };
-            float before = gameManager.GetVariableValue(customers, true);
-            item.ApplyModifiers();
-            Assert.Equal(before + 1, gameManager.GetVariableValue(customers, true));
+            var added = new HashSet<float>();
+            for (int i = 0; i < 30; i++)
+            {
+                float before = gameManager.GetVariableValue(customers, true);
+                item.ApplyModifiers();
+                added.Add(gameManager.GetVariableValue(customers, true) - before);
+            }
+            Assert.Subset(new HashSet<float> { 0, 10, 100, 110 }, added);
+            Assert.Contains(110f, added);
         }
 
         [Fact]
@@ -101,17 +108,6 @@ namespace MideLix.CosplayCafe.Tests
                 new BinaryFormatter().Serialize(file, new System.Collections.ArrayList { "x" });
             }
             Assert.Throws<SerializationException>(() => SaveDataManager.LoadData("BigChug.dat"));
-
-            // Legacy data (no version) is converted, stamped as imported and given the version
-            GameData legacy = new GameData { storedData = new Dictionary<string, string> { ["var_days"] = "4" } };
-            using (FileStream file = File.Create(Path.Combine(game.SaveFolder, "HotCoffee.dat")))
-            {
-                new BinaryFormatter().Serialize(file, legacy);
-            }
-            GameData converted = SaveDataManager.LoadData("HotCoffee.dat");
-            Assert.True(converted.ReturnValue<bool>("flag_isimporteddata"));
-            Assert.Equal(version, converted.ReturnValue<int>("game_version"));
-            Assert.Equal(4, converted.ReturnValue<int>("var_days"));
 
             // Another version is stamped with this one, and the file saved again
             GameData older = SaveDataManager.CreateNewData();

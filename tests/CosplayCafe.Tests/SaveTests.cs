@@ -12,28 +12,6 @@ namespace MideLix.CosplayCafe.Tests
     /// <summary>J4, J5 (loading), J15, J16, J17: saves, save files, the variables overlay and the helpers.</summary>
     public class SaveTests
     {
-        /// <summary>From management, a day: the sales, the breakdown and the special customer, up to the next day.</summary>
-        static void PlayDay(GameRun game)
-        {
-            game.Do("click Start Day");
-            for (int i = 0; i < 90 && !game.Screen().Contains("[Continue]"); i++)
-            {
-                game.Do("wait 1");
-            }
-            game.Do("click Continue", "until Text Box 30");
-            for (int i = 0; i < 80; i++)
-            {
-                string screen = game.Screen();
-                string button = new[] { "Next", "OK", "CG Close" }.FirstOrDefault(b => screen.Contains("[" + b + "]"));
-                if (button == null && screen.Contains("[Start Day]") && !screen.Contains("Text Box"))
-                {
-                    break;
-                }
-                game.Do(button != null ? "click " + button : "press UISubmit", "wait 0.7");
-            }
-            game.Do("wait 5");
-        }
-
         /// <summary>Back to the title, which reads the saves again.</summary>
         static string Title(GameRun game)
         {
@@ -49,17 +27,9 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void JournalUnlocksAreSavedAndLoadedAtTheTitle()
         {
-            string home;
-            using (var first = new GameRun())
-            {
-                home = first.Home;
-                first.ToTitle();
-                first.ToFirstDay();
-                PlayDay(first);
-                first.Do("quit");
-            }
-
-            using var game = new GameRun(home);
+            using var first = GameRun.AtFirstDay();
+            first.PlayDay();
+            using var game = first.Restart();
             game.ToTitle();
             string glossary = game.Do("click Journal Button", "wait 1", "click Glossary Tab", "wait 0.5", "screen");
             Assert.Contains("Term Name: \"Speedrun\"", glossary);
@@ -70,25 +40,18 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void ContinuingTheStoryRestoresTheSavedDay()
         {
-            string home, saved, overlay;
-            using (var first = new GameRun(seed: "1"))
+            using var first = GameRun.AtFirstDay("1");
+            first.Do("click Journal Button", "wait 1", "click Settings Tab", "click Autospeed", "slide Text Speed 4", "press UICancel", "wait 1");
+            first.Do("click Decoration Slot", "wait 1", "click Item Button(Clone) 1", "click Item Button(Clone) 1", "wait 1");
+            for (int day = 0; day < 5; day++)
             {
-                home = first.Home;
-                first.ToTitle();
-                first.ToFirstDay();
-                first.Do("click Journal Button", "wait 1", "click Settings Tab", "click Autospeed", "slide Text Speed 4", "press UICancel", "wait 1");
-                first.Do("click Decoration Slot", "wait 1", "click Item Button(Clone) 1", "click Item Button(Clone) 1", "wait 1");
-                for (int day = 0; day < 5; day++)
-                {
-                    PlayDay(first);
-                }
-                saved = first.Screen();
-                overlay = first.Do("key I", "screen").Split("GUI:")[1];
-                Assert.Contains("Kai Relationship: 5", overlay);
-                first.Do("quit");
+                first.PlayDay();
             }
+            string saved = first.Screen();
+            string overlay = first.Do("key I", "screen").Split("GUI:")[1];
+            Assert.Contains("Kai Relationship: 5", overlay);
 
-            using var game = new GameRun(home, seed: "1");
+            using var game = first.Restart();
             game.ToTitle();
             string loaded = game.Do("click Play", "wait 1", "click Continue Story", "until Start Day 30", "wait 5", "screen");
             Assert.DoesNotContain("Text Box", loaded);
@@ -131,37 +94,32 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void SavesAreExportedDeletedAndImported()
         {
-            string home;
-            using (var game = new GameRun())
+            using var game = new GameRun();
+            game.ToTitle();
+            GameRun.Save("HotCoffee.dat", ("flag_intro", true), ("flag_isendless", false), ("var_days", 3f));
+            GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("terms_unlocked", new List<string> { "term_kawaii" }));
+            string wag = Path.Combine(game.Home, "saves.wag");
+            game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + wag, "click Export Saves");
+            using (ZipFile zip = ZipFile.Read(wag))
             {
-                home = game.Home;
-                game.ToTitle();
-                GameRun.Save("HotCoffee.dat", ("flag_intro", true), ("flag_isendless", false), ("var_days", 3f));
-                GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("terms_unlocked", new List<string> { "term_kawaii" }));
-                string wag = Path.Combine(home, "saves.wag");
-                game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + wag, "click Export Saves");
-                using (ZipFile zip = ZipFile.Read(wag))
-                {
-                    Assert.Equal(new[] { "CaffiesJournal.dat", "HotCoffee.dat" }, zip.EntryFileNames.OrderBy(n => n));
-                }
-
-                game.Do("click Delete Saves", "wait 1");
-                Assert.Equal("Disclaimer", SceneManager.GetActiveScene().name);
-                Assert.Empty(Directory.GetFiles(game.SaveFolder, "*.dat*"));
-                Assert.DoesNotContain("? timed out", game.Do("until Play 30", "wait 1", "click Play", "until Text Box 10"));
-
-                game.Do("click Journal Button", "wait 1", "click Settings Tab", "click Import Saves", "wait 3", "until Play 30", "wait 1");
-                Assert.Contains("Day: \"Day 4\"", game.Do("click Play", "wait 1", "screen"));
-                Assert.True(SaveDataManager.LoadData("HotCoffee.dat").ReturnValue<bool>("flag_isimporteddata"));
-                Assert.False(SaveDataManager.LoadData("CaffiesJournal.dat").Contains("flag_isimporteddata"));
-                game.Do("quit");
+                Assert.Equal(new[] { "CaffiesJournal.dat", "HotCoffee.dat" }, zip.EntryFileNames.OrderBy(n => n));
             }
 
+            game.Do("click Delete Saves", "wait 1");
+            Assert.Equal("Disclaimer", SceneManager.GetActiveScene().name);
+            Assert.Empty(Directory.GetFiles(game.SaveFolder, "*.dat*"));
+            Assert.DoesNotContain("? timed out", game.Do("until Play 30", "wait 1", "click Play", "until Text Box 10"));
+
+            game.Do("click Journal Button", "wait 1", "click Settings Tab", "click Import Saves", "wait 3", "until Play 30", "wait 1");
+            Assert.Contains("Day: \"Day 4\"", game.Do("click Play", "wait 1", "screen"));
+            Assert.True(SaveDataManager.LoadData("HotCoffee.dat").ReturnValue<bool>("flag_isimporteddata"));
+            Assert.False(SaveDataManager.LoadData("CaffiesJournal.dat").Contains("flag_isimporteddata"));
+
             // The game check's screen offers the export too
-            string endpoint = Path.Combine(home, "check.json");
+            string endpoint = Path.Combine(game.Home, "check.json");
             File.WriteAllText(endpoint, "{\"version\": 99, \"playtesting\": false, \"hosts\": []}");
-            using var check = new GameRun(home, "file://" + endpoint);
-            string other = Path.Combine(home, "check.wag");
+            using var check = game.Restart("file://" + endpoint);
+            string other = Path.Combine(game.Home, "check.wag");
             Assert.Contains("[Export Saves]", check.Do("until Dialogs 5", "wait 1", "screen"));
             check.Do("file " + other, "click Export Saves");
             Assert.True(File.Exists(other));
@@ -219,35 +177,25 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void SavesInTheOldFolderAreCopiedOnlyWhenThereIsNone()
         {
-            string home, old;
-            using (var first = new GameRun())
-            {
-                home = first.Home;
-                first.ToTitle();
-                old = Path.Combine(Directory.GetParent(first.SaveFolder).FullName, "Cosplay Cafe");
-                Directory.CreateDirectory(old);
-                GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 5f));
-                File.Move(Path.Combine(first.SaveFolder, "HotCoffee.dat"), Path.Combine(old, "HotCoffee.dat"));
-                first.Do("quit");
-            }
+            using var first = new GameRun();
+            first.ToTitle();
+            string old = Path.Combine(Directory.GetParent(first.SaveFolder).FullName, "Cosplay Cafe");
+            Directory.CreateDirectory(old);
+            GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 5f));
+            File.Move(Path.Combine(first.SaveFolder, "HotCoffee.dat"), Path.Combine(old, "HotCoffee.dat"));
 
-            using (var second = new GameRun(home))
-            {
-                Assert.Contains("Day: \"Day 6\"", second.ToTitle() + second.Do("click Play", "wait 1", "screen"));
-                GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 8f));
-                second.Do("quit");
-            }
+            using var second = first.Restart();
+            Assert.Contains("Day: \"Day 6\"", second.ToTitle() + second.Do("click Play", "wait 1", "screen"));
+            GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 8f));
 
-            using var third = new GameRun(home);
+            using var third = second.Restart();
             Assert.Contains("Day: \"Day 9\"", third.ToTitle() + third.Do("click Play", "wait 1", "screen"));
         }
 
         [Fact]
         public void TheIKeyShowsAndHidesTheVariables()
         {
-            using var game = new GameRun();
-            game.ToTitle();
-            game.ToFirstDay();
+            using var game = GameRun.AtFirstDay();
             string shown = game.Do("key I", "screen");
             Assert.Contains("GUI: Money: 100", shown);
             Assert.Contains("Customers: 8 (8)", shown);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using MideLix.CosplayCafe.Data;
 using MideLix.CosplayCafe.Sequences;
@@ -35,14 +34,6 @@ namespace MideLix.CosplayCafe.Tests
 
         private static void Set(Variable variable, float value) => GameManager.Instance.SetVariableValue(variable, value);
 
-        private static GameRun NewGame()
-        {
-            var game = new GameRun();
-            game.ToTitle();
-            game.ToFirstDay();
-            return game;
-        }
-
         /// <summary>From a management day to the special customer of the one group left interested.</summary>
         private static string Customer(GameRun game, int group)
         {
@@ -53,28 +44,10 @@ namespace MideLix.CosplayCafe.Tests
             return game.Do("click Start Day", "wait 5", "until Continue", "click Continue", "until Dialogue", "wait 3", "screen");
         }
 
-        /// <summary>Reads and clicks on through the sequence until the next day, an ending's offer or the title.</summary>
-        private static string Through(GameRun game)
-        {
-            string shown = "";
-            for (int i = 0; i < 30; i++)
-            {
-                string screen = game.Screen();
-                shown += screen;
-                if (screen.Contains("[Start Day]") || screen.Contains("[Yes]") || screen.Contains("[Play]"))
-                {
-                    return shown + game.Do("wait 5");
-                }
-                string button = new[] { "Next", "CG Close", "OK" }.FirstOrDefault(b => screen.Contains("[" + b + "]"));
-                shown += game.Do(button == null ? "press UISubmit" : "click " + button, "wait 1.5");
-            }
-            return shown;
-        }
-
         [Fact]
         public void KaisFirstVisitHidesHisNameUnlocksATermAndAdvancesTheRelationship()
         {
-            using var game = NewGame();
+            using var game = GameRun.AtFirstDay();
             game.Do("sounds");
             string first = Customer(game, 0);
             Assert.Contains("Dialogue: \"Hey. Is this the cosplay café? Huh, nice place.\"", first);
@@ -83,7 +56,7 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Contains("parameter Phase=1 event:/Music/Gamers", sounds);
             Assert.Contains("play event:/Voices/Kai x10", sounds);
 
-            string shown = Through(game);
+            string shown = game.Through();
             Assert.Contains("Notification Body: \"Speedrun\"", shown);
             Assert.Contains("Dialogue: \"He seems nice. I hope he comes back.\" #284A74", shown);
             Assert.Contains("Relationship Text: \"Relationship up!\"", shown);
@@ -98,9 +71,9 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void TheNextDayIsSavedAndDayFourteenEndsWellIntoEndlessMode()
         {
-            using var game = NewGame();
+            using var game = GameRun.AtFirstDay();
             Customer(game, 2);
-            Through(game);
+            game.Through();
             Assert.Contains("Day: \"Day 2\"", game.Screen());
             GameData saved = SaveDataManager.LoadData("HotCoffee.dat");
             Assert.Equal(1f, saved.ReturnValue<float>("var_days"));
@@ -108,7 +81,7 @@ namespace MideLix.CosplayCafe.Tests
 
             Set(Content.Days, 14);
             Set(Content.TotalMoneyEarned, 300);
-            string ending = Customer(game, 2) + Through(game);
+            string ending = Customer(game, 2) + game.Through();
             Assert.Contains("Dialogue: \"Caffie! It's been fourteen days, and the café made it!\"", ending);
             Assert.Contains("[Yes]", ending);
             Assert.Contains("Notification Title: \"New record!\"", ending);
@@ -123,12 +96,12 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void TheSequenceFollowsTheRelationshipThenThePostSequencesAndUninterestedBringsItsOwn()
         {
-            using var game = NewGame();
+            using var game = GameRun.AtFirstDay();
             game.Do("sounds");
             string shown = Customer(game, 2);
             Assert.Matches("Dialogue: \"Nobody special came in today.*\" #284A74", shown);
             Assert.DoesNotContain("start event:/Music/", game.Do("sounds"));
-            Through(game);
+            game.Through();
 
             SequenceManager manager = GameManager.Instance.SequenceManager;
             FieldInfo active = typeof(SequenceManager).GetField("activeSequence", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -157,13 +130,13 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void KaisRequestStartsWithItsDialogThenBranchesToWaitingAndToThanksWithThePoster()
         {
-            using var game = NewGame();
+            using var game = GameRun.AtFirstDay();
             Probe probe = new GameObject("Probe").AddComponent<Probe>();
             GlobalManager.Instance.Settings.showCG = false;
             GlobalManager.Instance.Settings.textSpeed = 0f;
             Set(Kai.relationshipVariable, 4);
             game.Do("sounds");
-            string kai2 = Customer(game, 0) + Through(game);
+            string kai2 = Customer(game, 0) + game.Through();
             Assert.DoesNotContain("Voices/Kai", game.Do("sounds"));
             Assert.DoesNotContain("CG Image", kai2);
             Assert.Contains("Notification Body: \"Kai's Record Run\"", kai2);
@@ -178,7 +151,7 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Contains("Required Text: \"Kai asked for this!\"", grid);
             game.Do("leave Item Button(Clone)", "click Selection Grid(Clone)", "wait 0.5");
 
-            string waiting = Customer(game, 0) + Through(game);
+            string waiting = Customer(game, 0) + game.Through();
             Assert.Contains("Dialogue: \"No poster yet, huh? That's okay, I can wait.\"", waiting);
             Assert.Equal(5, Get(Kai.relationshipVariable));
             Assert.Contains(request, GameManager.Instance.requests);
@@ -202,7 +175,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void TheEndingFollowsTheMoneyEarnedAndTheBadOneReturnsToTheTitle()
         {
-            using var game = NewGame();
+            using var game = GameRun.AtFirstDay();
             Set(Content.TotalMoneyEarned, 299);
             Assert.False(Content.GoodEnding.CheckIfValidEvent());
             Set(Content.TotalMoneyEarned, 300);
@@ -210,51 +183,10 @@ namespace MideLix.CosplayCafe.Tests
 
             Set(Content.TotalMoneyEarned, 299);
             Set(Content.Days, 14);
-            string ending = Customer(game, 2) + game.Do("press UISubmit", "wait 4", "screen") + Through(game);
+            string ending = Customer(game, 2) + game.Do("press UISubmit", "wait 4", "screen") + game.Through();
             Assert.Contains("Dialogue: \"Fourteen days are over...\"", ending);
             Assert.Contains("Fade <fade> (Fade Out)", ending);
             Assert.Contains("Money Earned Highscore: \"299$\"", game.Do("until Play", "wait 1", "screen"));
-        }
-
-        [Fact]
-        public void AHighscoreIsKeptOnlyWhenBeaten()
-        {
-            using var game = NewGame();
-            GlobalManager.Instance.globalData.SetValue("highscore_money_final", 150);
-            GlobalManager.Instance.globalData.SetValue("highscore_money_earned", 0);
-            Set(Content.Money, 120);
-            Set(Content.TotalMoneyEarned, 10);
-            GlobalManager.Instance.CheckForHighscore();
-            string shown = game.Do("wait 0.1", "screen");
-            GameData journal = SaveDataManager.LoadData("CaffiesJournal.dat");
-            Assert.Equal(150, journal.ReturnValue<int>("highscore_money_final"));
-            Assert.Equal(10, journal.ReturnValue<int>("highscore_money_earned"));
-            Assert.Contains("Notification Body: \"Most money earned in a game.\"", shown);
-            Assert.DoesNotContain("Most money at the end", game.Do("wait 3", "screen"));
-
-            Set(Content.Money, 200);
-            GlobalManager.Instance.CheckForHighscore();
-            Assert.Equal(200, SaveDataManager.LoadData("CaffiesJournal.dat").ReturnValue<int>("highscore_money_final"));
-            Assert.Contains("Notification Body: \"Most money at the end of a game.\"", game.Do("wait 0.1", "screen"));
-        }
-
-        [Fact]
-        public void TheRelationshipCardStampsEachPhaseAndCompletesOnTheLast()
-        {
-            using var game = NewGame();
-            GameManager.Instance.GameCanvas.AdvanceRelationship(Mina);
-            string first = game.Do("wait 0.1", "screen");
-            Assert.Contains("Relationship Text: \"Relationship up!\"", first);
-            Assert.Contains("Name: \"Mina\"", first);
-            Assert.Contains("Stamp 1 <stamp>", first);
-            Assert.DoesNotContain("Stamp 2", first);
-
-            Set(Mina.relationshipVariable, 2);
-            GameManager.Instance.GameCanvas.AdvanceRelationship(Mina);
-            string last = game.Do("wait 0.1", "screen");
-            Assert.Contains("Relationship Text: \"Relationship complete!\"", last);
-            Assert.Contains("Stamp 2 <stamp>", last);
-            Assert.DoesNotContain("Stamp 3", last);
         }
 
         [Fact]

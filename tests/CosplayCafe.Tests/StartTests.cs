@@ -13,16 +13,11 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void LaunchGoesFromThePreloaderToTheDisclaimerWithSettingsAndLanguageLoaded()
         {
-            string home;
-            using (var first = new GameRun())
-            {
-                home = first.Home;
-                first.ToTitle();
-                PlayerPrefs.SetString("Language", "es");
-                first.Do("quit");
-            }
+            using var first = new GameRun();
+            first.ToTitle();
+            PlayerPrefs.SetString("Language", "es");
 
-            using var game = new GameRun(home);
+            using var game = first.Restart();
             Assert.Equal("Preloader", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             game.Do("wait 0.5");
             Assert.Equal("Disclaimer", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -34,19 +29,14 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void AdultWarningShowsOnceAndAnotherVersionOffersTheUpdate()
         {
-            string home;
-            using (var first = new GameRun())
-            {
-                home = first.Home;
-                string shown = first.Do("until Adult Warning 5", "wait 0.1", "screen");
-                Assert.Contains("[Confirm Adult]", shown);
-                Assert.Contains("[Play]", first.Do("click Confirm Adult", "until Play", "wait 1", "screen"));
-                first.Do("quit");
-            }
+            using var first = new GameRun();
+            string shown = first.Do("until Adult Warning 5", "wait 0.1", "screen");
+            Assert.Contains("[Confirm Adult]", shown);
+            Assert.Contains("[Play]", first.Do("click Confirm Adult", "until Play", "wait 1", "screen"));
 
-            string endpoint = Path.Combine(home, "check.json");
+            string endpoint = Path.Combine(first.Home, "check.json");
             File.WriteAllText(endpoint, "{\"version\": 99, \"playtesting\": false, \"hosts\": []}");
-            using var game = new GameRun(home, "file://" + endpoint);
+            using var game = first.Restart("file://" + endpoint);
             string dialog = game.Do("until Dialogs 5", "wait 0.5", "screen");
             Assert.Contains("Check Header: \"Update available\"", dialog);
             Assert.DoesNotContain("[Quit]", dialog);
@@ -95,21 +85,16 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void TitlePlayStartsAtOnceWithoutSavesAndOffersTheSavesWithThem()
         {
-            string home;
-            using (var first = new GameRun())
-            {
-                home = first.Home;
-                first.ToTitle();
-                Assert.Contains("[open url] http", first.Do("click Website"));
-                Assert.DoesNotContain("? timed out", first.Do("click Play", "until Text Box 10"));
-                Assert.DoesNotContain("Saves Dialog", first.Screen());
+            using var first = new GameRun();
+            first.ToTitle();
+            Assert.Contains("[open url] http", first.Do("click Website"));
+            Assert.DoesNotContain("? timed out", first.Do("click Play", "until Text Box 10"));
+            Assert.DoesNotContain("Saves Dialog", first.Screen());
 
-                GameRun.Save("HotCoffee.dat", ("var_days", 2f), ("var_money", 150f), ("flag_isendless", false));
-                GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("highscore_money_earned", 640), ("highscore_money_final", 700));
-                first.Do("quit");
-            }
+            GameRun.Save("HotCoffee.dat", ("var_days", 2f), ("var_money", 150f), ("flag_isendless", false));
+            GameRun.Save("CaffiesJournal.dat", ("is_globaldata", true), ("highscore_money_earned", 640), ("highscore_money_final", 700));
 
-            using var game = new GameRun(home);
+            using var game = first.Restart();
             string title = game.ToTitle() + game.Screen();
             Assert.Contains("Money Earned Highscore: \"640$\"", title);
             Assert.Contains("Money Final Highscore: \"700$\"", title);
