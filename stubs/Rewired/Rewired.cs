@@ -5,9 +5,7 @@ namespace Rewired
     public enum ControllerType
     {
         Keyboard,
-        Mouse,
-        Joystick,
-        Custom
+        Mouse
     }
 
     public class Player

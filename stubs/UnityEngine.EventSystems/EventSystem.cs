@@ -29,8 +29,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle
+            Right
         }
 
         public InputButton button { get; set; } = InputButton.Left;
@@ -67,8 +66,6 @@ namespace UnityEngine.EventSystems
     {
         PointerEnter,
         PointerExit,
-        PointerDown,
-        PointerUp,
         PointerClick
     }
 
@@ -86,11 +83,7 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] List<Entry> m_Delegates = new List<Entry>();
 
-        public List<Entry> triggers
-        {
-            get => m_Delegates;
-            set => m_Delegates = value;
-        }
+        public List<Entry> triggers => m_Delegates;
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {
@@ -104,9 +97,10 @@ namespace UnityEngine.EventSystems
 
         public void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
 
-        public void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        // As Unity's, the trigger takes the press and the release; no entry of the game's listens to them.
+        public void OnPointerDown(PointerEventData eventData) { }
 
-        public void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+        public void OnPointerUp(PointerEventData eventData) { }
 
         public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
     }

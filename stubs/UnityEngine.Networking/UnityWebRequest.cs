@@ -11,8 +11,7 @@ namespace UnityEngine.Networking
         {
             InProgress,
             Success,
-            ConnectionError,
-            ProtocolError
+            ConnectionError
         }
 
         readonly string url;

@@ -102,11 +102,7 @@ namespace UnityEngine.UI
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         public void OnPointerClick(PointerEventData eventData)
         {
@@ -159,7 +155,7 @@ namespace UnityEngine.UI
 
         public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public SliderEvent onValueChanged => m_OnValueChanged;
 
         public float value
         {
@@ -195,9 +191,9 @@ namespace UnityEngine.UI
         [SerializeField] int m_Value;
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => m_Options; set => m_Options = value; }
+        public List<OptionData> options => m_Options;
 
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public DropdownEvent onValueChanged => m_OnValueChanged;
 
         public int value
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         [SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<(Component, PropertyInfo), object> defaults = new Dictionary<(Component, PropertyInfo), object>();
         AnimationClip playing;
         float playTime;
@@ -48,11 +47,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
             if (value) Play(name);
         }
-
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 
         void Play(string name)
         {

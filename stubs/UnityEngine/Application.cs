@@ -86,7 +86,5 @@ namespace UnityEngine
 
         /// <summary>A float from min to max, both inclusive.</summary>
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
-
-        public static float value => (float)random.NextDouble();
     }
 }

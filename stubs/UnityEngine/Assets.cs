@@ -39,8 +39,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => floats[name] = value;
-
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public sealed class Canvas : Behaviour

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the component model, enabled, and the
 // coroutines that a behaviour owns.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -15,11 +14,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-
         public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
-
-        public void SendMessage(string methodName) => gameObjectField.SendMessage(methodName);
     }
 
     public class Behaviour : Component
@@ -64,11 +59,6 @@ namespace UnityEngine
             {
                 if (ReferenceEquals(c.owner, this)) c.finished = true;
             }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.finished = true;
         }
     }
 }

@@ -91,7 +91,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame of 1/60 s.</summary>
-        public static void Frame()
+        static void Frame()
         {
             Time.Advance();
             SceneManager.ProcessPendingLoads();

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool activeSelfField = true;
         internal SceneManagement.Scene scene;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool detached)
@@ -27,22 +25,13 @@ namespace UnityEngine
             }
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform => (Transform)components[0];
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfField;
 
         public bool activeInHierarchy => !IsNull(this) && activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         internal bool InScene => scene != null && scene.isLoaded;
-
-        public int layer { get; set; }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

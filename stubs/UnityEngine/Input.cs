@@ -4,12 +4,12 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape, Return, Space, Tab
+        I
     }
 
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Began, Stationary, Ended
     }
 
     public struct Touch

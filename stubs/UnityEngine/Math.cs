@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
         public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
 
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -53,17 +51,14 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
     }
 
+    /// <summary>The stand-in shows no rotation: a rotation keeps no values.</summary>
     public struct Quaternion
     {
-        public float x, y, z, w;
-
-        public static Quaternion identity => new Quaternion { w = 1 };
-
-        public Vector3 eulerAngles { get; private set; }
+        public static Quaternion identity => new Quaternion();
 
         public static Quaternion Euler(Vector3 euler)
         {
-            return new Quaternion { eulerAngles = euler, w = 1 };
+            return new Quaternion();
         }
     }
 
@@ -83,8 +78,6 @@ namespace UnityEngine
 
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
 
-        public static Color black => new Color(0, 0, 0, 1);
-
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 
         public static bool operator !=(Color x, Color y) => !(x == y);
@@ -103,15 +96,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
+        public Rect(float x, float y, float width, float height) { }
     }
 
     public struct Resolution

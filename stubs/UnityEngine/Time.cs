@@ -15,15 +15,12 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => FrameLength;
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
 
         public static float timeScale { get; set; } = 1f;
 
-        public static int frameCount { get; private set; }
-
         internal static void Advance()
         {
-            frameCount++;
             time += deltaTime;
             unscaledTime += FrameLength;
         }
@@ -32,9 +29,7 @@ namespace UnityEngine
         {
             time = 0;
             unscaledTime = 0;
-            frameCount = 0;
             timeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }

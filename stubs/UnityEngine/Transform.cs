@@ -20,15 +20,9 @@ namespace UnityEngine
             set => localPosition = parentField == null ? value : value - parentField.position;
         }
 
-        public Transform parent
-        {
-            get => parentField;
-            set => SetParent(value);
-        }
+        public Transform parent => parentField;
 
         public int childCount => children.Count;
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -65,8 +59,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {

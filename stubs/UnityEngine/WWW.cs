@@ -7,14 +7,10 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            (text, error) = Networking.UnityWebRequest.Fetch(url);
+            text = Networking.UnityWebRequest.Fetch(url).text;
         }
 
         public string text { get; }
-
-        public string error { get; }
-
-        public bool isDone => true;
 
         public override bool keepWaiting => false;
 
