@@ -59,15 +59,21 @@ namespace MideLix.CosplayCafe.Tests
             return shown + Do("until Play", "wait 1");
         }
 
-        /// <summary>From the title, a new story game up to the first management day.</summary>
-        public string ToFirstDay()
+        /// <summary>From the title, a new story game up to the intro's dialog.</summary>
+        public string ToIntroDialog()
         {
             string shown = Do("click Play", "until Text Box");
             for (int i = 0; i < 20 && !Screen().Contains("[OK]"); i++)
             {
                 shown += Do("press UISubmit", "wait 0.5");
             }
-            return shown + Do("click OK", "until Start Day", "wait 4");
+            return shown;
+        }
+
+        /// <summary>From the title, a new story game up to the first management day.</summary>
+        public string ToFirstDay()
+        {
+            return ToIntroDialog() + Do("click OK", "until Start Day", "wait 4");
         }
 
         /// <summary>A new story game up to its first management day.</summary>

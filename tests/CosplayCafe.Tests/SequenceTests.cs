@@ -217,11 +217,7 @@ namespace MideLix.CosplayCafe.Tests
         {
             using var game = new GameRun();
             game.ToTitle();
-            game.Do("click Play", "until Text Box");
-            while (!game.Screen().Contains("[OK]"))
-            {
-                game.Do("press UISubmit", "wait 0.5");
-            }
+            game.ToIntroDialog();
             string shown = game.Do("click OK", "click OK", "until Start Day", "wait 5", "click Start Day", "until Continue", "click Continue", "wait 0.3", "click Continue", "wait 4");
             Assert.DoesNotContain("[exception]", shown);
             Assert.Contains("? Continue is covered by Transition Canvas", shown);
