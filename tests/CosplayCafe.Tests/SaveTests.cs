@@ -141,7 +141,14 @@ namespace MideLix.CosplayCafe.Tests
             GameRun.Save("HotCoffee.dat", ("flag_isendless", false), ("var_days", 7f));
             GameRun.Save("BigChug.dat", ("flag_isendless", true));
 
-            string log = game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + wag, "click Import Saves", "wait 3");
+            // A file that is no archive leaves the saves as they were
+            string bad = Path.Combine(game.Home, "bad.wag");
+            File.WriteAllText(bad, "not an archive");
+            Assert.DoesNotContain("[exception]", game.Do("click Journal Button", "wait 1", "click Settings Tab", "file " + bad, "click Import Saves", "wait 1"));
+            Assert.Equal(7f, SaveDataManager.LoadData("HotCoffee.dat").ReturnValue<float>("var_days"));
+            Assert.True(File.Exists(Path.Combine(game.SaveFolder, "BigChug.dat")));
+
+            string log = game.Do("file " + wag, "click Import Saves", "wait 3");
             Assert.Contains("[warning] Skipping archive entry outside the save folder: ../outside.dat", log);
             Assert.False(File.Exists(Path.Combine(game.SaveFolder, "..", "outside.dat")));
             Assert.Equal(1f, SaveDataManager.LoadData("HotCoffee.dat").ReturnValue<float>("var_days"));

@@ -78,11 +78,16 @@ namespace MideLix.CosplayCafe.Singletons
             BinaryFormatter formatter = new BinaryFormatter();
             FileStream file = File.Open(destination, FileMode.Create);
 
-            // Save the binary file
-            formatter.Serialize(file, playerData);
-
-            // Dispose of file stream
-            file.Close();
+            try
+            {
+                // Save the binary file
+                formatter.Serialize(file, playerData);
+            }
+            finally
+            {
+                // Dispose of file stream
+                file.Close();
+            }
         }
 
         public static GameData LoadData(string filePath)
@@ -100,11 +105,16 @@ namespace MideLix.CosplayCafe.Singletons
                 formatter.Binder = new GameDataBinder();
                 FileStream file = File.Open(source, FileMode.Open);
 
-                // Format the data file as "GameData"
-                returnData = (GameData)formatter.Deserialize(file);
-
-                // Dispose of the file stream
-                file.Close();
+                try
+                {
+                    // Format the data file as "GameData"
+                    returnData = (GameData)formatter.Deserialize(file);
+                }
+                finally
+                {
+                    // Dispose of the file stream
+                    file.Close();
+                }
 
                 // Check the legacy data to see if it needs converting over to the new data type
                 if (!returnData.storedData.ContainsKey("game_version"))

@@ -20,6 +20,7 @@ namespace MideLix.CosplayCafe.Menus
 
             DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
             FileInfo[] saveFiles = dir.GetFiles();
+            System.Collections.Generic.List<string> backedUp = new System.Collections.Generic.List<string>();
 
             // Back up current save files
             foreach (FileInfo file in saveFiles)
@@ -34,23 +35,44 @@ namespace MideLix.CosplayCafe.Menus
                         }
 
                         File.Move(file.FullName, file.FullName + ".bak");
+                        backedUp.Add(file.Name);
                     }
                 }
             }
 
 
-            using (ZipFile zip = ZipFile.Read(paths[0]))
+            try
             {
-                foreach (ZipEntry e in zip)
+                using (ZipFile zip = ZipFile.Read(paths[0]))
                 {
-                    if (!IsInsideFolder(Application.persistentDataPath, e.FileName))
+                    foreach (ZipEntry e in zip)
                     {
-                        Debug.LogWarning("Skipping archive entry outside the save folder: " + e.FileName);
-                        continue;
-                    }
+                        if (!IsInsideFolder(Application.persistentDataPath, e.FileName))
+                        {
+                            Debug.LogWarning("Skipping archive entry outside the save folder: " + e.FileName);
+                            continue;
+                        }
 
-                    e.Extract(Application.persistentDataPath);
+                        e.Extract(Application.persistentDataPath);
+                    }
                 }
+            }
+            catch (System.Exception ex)
+            {
+                Debug.LogError("Error Extracting .wag with exception " + ex + ".");
+
+                // Put the backed up save files back
+                foreach (string safeFileName in SaveDataManager.referenceSaveFileNames)
+                {
+                    string saveFile = Path.Combine(Application.persistentDataPath, safeFileName);
+                    File.Delete(saveFile);
+                    if (backedUp.Contains(safeFileName))
+                    {
+                        File.Move(saveFile + ".bak", saveFile);
+                    }
+                }
+
+                return;
             }
 
             if (SaveDataManager.SaveExists("HotCoffee.dat"))
@@ -116,6 +138,7 @@ namespace MideLix.CosplayCafe.Menus
                 catch (System.ArgumentException ex)
                 {
                     Debug.LogError("Error Compressing .zip with exception " + ex + ".");
+                    return;
                 }
 
                 Debug.Log("Sucessfully Compressed .zip at " + zipFileName + ".");
