@@ -53,6 +53,11 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.finished = true;
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in Engine.coroutines)

@@ -206,6 +206,11 @@ namespace MideLix.CosplayCafe.Tests
             game.Do("press UICancel", "wait 3");
             Assert.Equal("¡Buenos días, y bienvenidos al Whipped and Steamy Cosplay Café!", Dialogue(game));
             Assert.Equal("es", UnityEngine.PlayerPrefs.GetString("Language"));
+
+            // While a line types, before the one attached to it
+            game.Do("press UISubmit", "wait 4", "press UISubmit", "wait 4", "press UISubmit", "wait 0.3", "press UICancel", "click Settings Tab");
+            game.Do("choose Active Language " + languages.options.FindIndex(o => o.text == "English"), "press UICancel", "wait 4");
+            Assert.Equal("Every morning, I pick the coffee, the snacks and the decorations. Then the customers come, and maybe someone special, too!", Dialogue(game));
         }
     }
 }

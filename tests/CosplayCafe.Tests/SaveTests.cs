@@ -27,7 +27,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void JournalUnlocksAreSavedAndLoadedAtTheTitle()
         {
-            using var first = GameRun.AtFirstDay();
+            using var first = GameRun.AtFirstDay("1");
             first.PlayDay();
             using var game = first.Restart();
             game.ToTitle();
@@ -40,7 +40,7 @@ namespace MideLix.CosplayCafe.Tests
         [Fact]
         public void ContinuingTheStoryRestoresTheSavedDay()
         {
-            using var first = GameRun.AtFirstDay("1");
+            using var first = GameRun.AtFirstDay("3");
             first.Do("click Journal Button", "wait 1", "click Settings Tab", "click Autospeed", "slide Text Speed 4", "press UICancel", "wait 1");
             first.Do("click Decoration Slot", "wait 1", "click Item Button(Clone) 1", "click Item Button(Clone) 1", "wait 1");
             for (int day = 0; day < 5; day++)
@@ -224,7 +224,7 @@ namespace MideLix.CosplayCafe.Tests
 
             // The hold timer fills while the text is held, and empties when let go
             Assert.Contains("Window <window_rainy>", game.Do("click Play", "until Text Box", "wait 1", "screen"));
-            Assert.Contains("Cursor Timer <cursor_timer> fill 0.5", game.Do("hold UISubmit", "wait 1", "screen"));
+            Assert.Contains("Cursor Timer <cursor_timer> fill 0.5", game.Do("hold UISubmit", "wait 1.2", "screen"));
             Assert.Contains("Cursor Timer <cursor_timer> fill 0\n", game.Do("release UISubmit", "screen"));
 
             // A background prop: the hover cursor, its click clip and the sound that the clip calls
@@ -234,9 +234,9 @@ namespace MideLix.CosplayCafe.Tests
             Assert.Contains("play event:/SFX/Plant Rustle", game.Do("sounds"));
 
             // The journal's blur fades in, and out with its close clip, which then hides the journal
-            Assert.Contains("{_Radius=3.2}", game.Do("leave Plant", "click Journal Button", "wait 0.2", "screen"));
-            Assert.Contains("{_Radius=9.87}", game.Do("wait 1", "screen"));
-            Assert.Contains("(Close) {_Radius=4.93}", game.Do("press UICancel", "wait 0.3", "screen"));
+            Assert.Contains("{_Radius=2.67}", game.Do("leave Plant", "click Journal Button", "wait 0.2", "screen"));
+            Assert.Contains("{_Radius=10}", game.Do("wait 1", "screen"));
+            Assert.Contains("(Close) {_Radius=5.78}", game.Do("press UICancel", "wait 0.3", "screen"));
             Assert.DoesNotContain("Journal Menu", game.Do("wait 1", "screen"));
         }
     }

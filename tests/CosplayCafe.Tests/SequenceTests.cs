@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using MideLix.CosplayCafe.Data;
 using MideLix.CosplayCafe.Sequences;
+using MideLix.CosplayCafe.Sequences.Events;
 using MideLix.CosplayCafe.Singletons;
 using MideLix.CosplayCafe.Start;
 using UnityEngine;
@@ -97,11 +98,19 @@ namespace MideLix.CosplayCafe.Tests
         public void TheSequenceFollowsTheRelationshipThenThePostSequencesAndUninterestedBringsItsOwn()
         {
             using var game = GameRun.AtFirstDay();
+            // A line of a character that the sequence has not registered, then one of a character that it has
+            var uninterested = (ConversationEvent)Content.UninterestedSequence.events[0];
+            var kai1 = (ConversationEvent)Kai.relationshipSequences[0].events[0];
+            uninterested.messages.AddRange(new[] { kai1.messages[0], kai1.messages[1] });
             game.Do("sounds");
             string shown = Customer(game, 2);
             Assert.Matches("Dialogue: \"Nobody special came in today.*\" #284A74", shown);
             Assert.DoesNotContain("start event:/Music/", game.Do("sounds"));
-            game.Through();
+            string lines = game.Through();
+            Assert.DoesNotContain("[exception]", lines);
+            Assert.Contains("Dialogue: \"Hey. Is this the cosplay café? Huh, nice place.\"", lines);
+            Assert.Contains("Dialogue: \"Welcome! I'm Caffie, the owner. What can I get you?\"", lines);
+            Assert.Contains("Day: \"Day 2\"", lines);
 
             SequenceManager manager = GameManager.Instance.SequenceManager;
             FieldInfo active = typeof(SequenceManager).GetField("activeSequence", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -117,6 +126,7 @@ namespace MideLix.CosplayCafe.Tests
                 return ((Sequence)active.GetValue(manager)).name;
             }
 
+            Assert.Equal("Uninterested", Picked(0, Kai, 0));
             Assert.Equal("Kai 1", Picked(0, Kai, 1));
             Assert.Equal("Kai Practice", Picked(0, Kai, 2));
             Assert.Equal("Kai 2", Picked(0, Kai, 4));
@@ -133,10 +143,12 @@ namespace MideLix.CosplayCafe.Tests
             using var game = GameRun.AtFirstDay();
             Probe probe = new GameObject("Probe").AddComponent<Probe>();
             GlobalManager.Instance.Settings.showCG = false;
+            ((DisplayCGEvent)Kai.relationshipSequences[3].events[1]).advanceOver = true;
             GlobalManager.Instance.Settings.textSpeed = 0f;
             Set(Kai.relationshipVariable, 4);
             game.Do("sounds");
             string kai2 = Customer(game, 0) + game.Through();
+            Assert.DoesNotContain("[exception]", kai2);
             Assert.DoesNotContain("Voices/Kai", game.Do("sounds"));
             Assert.DoesNotContain("CG Image", kai2);
             Assert.Contains("Notification Body: \"Kai's Record Run\"", kai2);

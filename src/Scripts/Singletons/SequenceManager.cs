@@ -65,7 +65,7 @@ namespace MideLix.CosplayCafe.Singletons
                                 GlobalManager.Instance.Cursor.ChangeTimer(timeHolding - 0.4f, holdingFastForwardTime - 0.4f);
                             }
 
-                            timeHolding += Time.fixedDeltaTime;
+                            timeHolding += Time.deltaTime;
                         }
                         else
                         {
@@ -198,6 +198,12 @@ namespace MideLix.CosplayCafe.Singletons
             Sequence sequence = null;
 
             // We use -1 below, as that's the "Neutral" state; we don't want to have any interaction here
+            if (trackedRelationshipValue < 0)
+            {
+                QueueSequence(uninterestedSequence);
+                return;
+            }
+
             if (trackedRelationshipValue < pickedCharacter.relationshipSequences.Count)
             {
                 sequence = pickedCharacter.relationshipSequences[trackedRelationshipValue];
@@ -356,6 +362,7 @@ namespace MideLix.CosplayCafe.Singletons
             if (activeMusicEvent != string.Empty)
             {
                 activeMusicInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+                activeMusicInstance.release();
                 activeMusicEvent = string.Empty;
             }
 

@@ -36,7 +36,7 @@ namespace MideLix.CosplayCafe.Helpers
                 float currentStep = currentTime / time;
                 float value = Mathf.Lerp(0.0f, 10f, currentStep);
                 blurShader.SetFloat("_Radius", value);
-                currentTime += Time.fixedDeltaTime;
+                currentTime += Time.unscaledDeltaTime;
                 yield return null;
             }
             while (currentTime < time);
@@ -63,7 +63,7 @@ namespace MideLix.CosplayCafe.Helpers
                 float currentStep = currentTime / time;
                 float value = Mathf.Lerp(10.0f, 0.0f, currentStep);
                 blurShader.SetFloat("_Radius", value);
-                currentTime += Time.fixedDeltaTime;
+                currentTime += Time.unscaledDeltaTime;
                 yield return null;
             }
             while (currentTime < time);

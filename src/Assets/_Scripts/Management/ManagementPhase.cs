@@ -147,7 +147,7 @@ namespace MideLix.CosplayCafe.Management
             //////////   Applying Cosplay Group PDF Changes     ///////////
             int customerFluctuation = (int)gameManager.GetVariableValue(gameManager.customerFluctuationVariable, true);
             int customersToday = (int)gameManager.GetVariableValue(gameManager.customersVariable, true);
-            customersToday += Random.Range(-customerFluctuation, customerFluctuation);
+            customersToday += Random.Range(-customerFluctuation, customerFluctuation + 1);
 
             if (customersToday < 0)
             {

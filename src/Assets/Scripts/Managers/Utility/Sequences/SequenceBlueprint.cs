@@ -267,6 +267,7 @@ namespace MideLix.CosplayCafe.Sequences
 
         [SerializeField]
         private List<Message> messageList;
+        private Coroutine displayTextRoutine;
 
         [SerializeField]
         private SequenceManager sequenceManager;
@@ -296,7 +297,7 @@ namespace MideLix.CosplayCafe.Sequences
         /// </summary>
         public void SetActor(Message message)
         {
-            if (message.character != null && message.character != sequenceActor.actor.character)
+            if (message.character != null && (sequenceActor == null || message.character != sequenceActor.actor.character))
             {
                 sequenceActor = sequenceManager.GetSequenceActor(message.character);
 
@@ -424,7 +425,7 @@ namespace MideLix.CosplayCafe.Sequences
                 StartCoroutine(FastForwardMessages());
             }
 
-            StartCoroutine(DisplayTextEnumerator());
+            displayTextRoutine = StartCoroutine(DisplayTextEnumerator());
         }
 
         /// <summary>
@@ -520,7 +521,10 @@ namespace MideLix.CosplayCafe.Sequences
                             audioInt++;
                             if (audioInt == charsPerTypeSound)
                             {
-                                FMODUnity.RuntimeManager.PlayOneShot(sequenceActor.actor.character.voiceSoundEvent);
+                                if (sequenceActor != null)
+                                {
+                                    FMODUnity.RuntimeManager.PlayOneShot(sequenceActor.actor.character.voiceSoundEvent);
+                                }
                                 audioInt = 0;
                             }
                         }
@@ -614,6 +618,19 @@ namespace MideLix.CosplayCafe.Sequences
             fastForward = false;
             isTyping = false;
             isWaitingForInput = false;
+
+            if (binder != null && binder.bodyAnimator != null)
+            {
+                binder.bodyAnimator.SetBool("Talking", false);
+            }
+
+            if (binder != null && binder.mouthAnimator != null)
+            {
+                binder.mouthAnimator.SetBool("Talking", false);
+            }
+
+            // The fast forward loop stopped with the other coroutines; it runs as long as the text box stays active
+            StartCoroutine(FastForwardMessages());
         }
 
         /// <summary>
@@ -755,9 +772,10 @@ namespace MideLix.CosplayCafe.Sequences
                 return;
             }
 
+            StopCoroutine(displayTextRoutine);
             this.textDisplay.text = LocalizationManager.Instance.GetLocalizedText(currentMessage.messageKey);
             this.textDisplay.ForceMeshUpdate();
-            StartCoroutine(DisplayTextEnumerator());
+            displayTextRoutine = StartCoroutine(DisplayTextEnumerator());
             forceSkip = true;
         }
 

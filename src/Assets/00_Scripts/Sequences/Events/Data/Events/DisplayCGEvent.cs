@@ -19,6 +19,9 @@ namespace MideLix.CosplayCafe.Sequences.Events
                 if (GlobalManager.Instance.Settings.showCG)
                 {
                     GameManager.Instance.GameCanvas.ShowCG(CG, advanceOver);
+
+                    if (advanceOver)
+                        manager.AdvanceSequence(1.25f);
                 }
                 else
                 {
@@ -27,9 +30,6 @@ namespace MideLix.CosplayCafe.Sequences.Events
             }
             else
                 manager.AdvanceSequence(0f);
-
-            if (advanceOver)
-                manager.AdvanceSequence(1.25f);
         }
     }
 }
