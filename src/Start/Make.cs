@@ -76,7 +76,7 @@ namespace MideLix.CosplayCafe.Start
         {
             GameObject go = Node(parent, name);
             Toggle toggle = go.AddComponent<Toggle>();
-            Image(go, "Checkmark", "check_on");
+            toggle.graphic = Image(go, "Checkmark", "check_on");
             Label(go, "Label", labelKey);
             toggle.onValueChanged.AddListener(value => onChange(toggle));
             return toggle;
@@ -115,13 +115,21 @@ namespace MideLix.CosplayCafe.Start
         public static Animator HiddenBy(GameObject animated, GameObject target, string clip, float length)
         {
             animated.AddComponent<AnimationGameObjectToggle>().With(new { gameObject = target });
-            Animator animator = animated.GetComponent<Animator>() ?? animated.AddComponent<Animator>();
+            Animator animator = animated.GetComponent<Animator>();
+            if (animator == null)
+            {
+                animator = animated.AddComponent<Animator>();
+            }
             return animator.Clip(clip, length, "SetGameObjectUnActive");
         }
 
         public static EventTrigger.Entry On(GameObject go, EventTriggerType type, Action action)
         {
-            EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+            EventTrigger trigger = go.GetComponent<EventTrigger>();
+            if (trigger == null)
+            {
+                trigger = go.AddComponent<EventTrigger>();
+            }
             EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
             entry.callback.AddListener(data => action());
             trigger.triggers.Add(entry);

@@ -9,6 +9,9 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
+        // The alpha of the graphic's CanvasRenderer, which a toggle sets for its graphic: 0 is not drawn
+        internal float canvasAlpha = 1f;
+
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
 
@@ -120,6 +123,8 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
+        public Graphic graphic;
+
         public bool isOn
         {
             get => m_IsOn;
@@ -127,8 +132,17 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                PlayEffect();
                 onValueChanged.Invoke(value);
             }
+        }
+
+        void OnEnable() => PlayEffect();
+
+        /// <summary>Shows the graphic while on and hides it while off, at once.</summary>
+        void PlayEffect()
+        {
+            if (graphic != null) graphic.canvasAlpha = m_IsOn ? 1f : 0f;
         }
 
         public void OnPointerClick(PointerEventData eventData)

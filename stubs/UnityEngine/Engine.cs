@@ -489,7 +489,7 @@ namespace UnityEngine
                 if (visible.Length > 0) return name + ": \"" + visible + "\"" + (tag.Success ? " " + tag.Groups[1].Value.ToUpperInvariant() : ColorNote(text.color));
             }
             var image = go.GetComponent<UI.Image>();
-            if (image != null && image.enabled && image.sprite != null)
+            if (image != null && image.enabled && image.sprite != null && image.canvasAlpha > 0)
             {
                 string shown = name + " <" + image.sprite.name + ">" + ColorNote(image.color);
                 string played = go.GetComponent<Animator>()?.lastPlayed;

@@ -87,6 +87,7 @@ namespace MideLix.CosplayCafe.Tests
         public void ProfilesShowPhotosPagesAndTheCGOnceUnlocked()
         {
             using var first = Title(null, ("profiles_unlocked", "profile_kai_main"));
+            Content.Reference.characters.Add(ScriptableObject.CreateInstance<Data.Character>());
             string kai = first.Do("click Journal Button", "click Profiles Tab", "screen");
             Assert.Contains("Group Name: \"Gamers\"", kai);
             Assert.Contains("Character Name: \"Kai\"", kai);
@@ -148,6 +149,8 @@ namespace MideLix.CosplayCafe.Tests
             {
                 Assert.Contains(shown, kept);
             }
+            Assert.Matches(@"\[x\] Autospeed\n *Checkmark <check_on>", kept);
+            Assert.DoesNotMatch(@"\[ \] Fullscreen\n *Checkmark", kept);
             Assert.False(GlobalManager.Instance.Settings.showCG || GlobalManager.Instance.Settings.screenshakingAllowed);
             Assert.True(GlobalManager.Instance.Settings.speedUpSales);
         }

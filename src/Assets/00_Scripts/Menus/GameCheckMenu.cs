@@ -76,7 +76,7 @@ namespace MideLix.CosplayCafe.Menus
                 case CheckResult.OK:
                     if (isPlaytesting)
                     {
-                        headerText.key = "ui_check_workinprogress_info";
+                        headerText.key = "ui_check_workinprogress";
                         bodyText.key = "ui_check_workinprogress_info";
                         quitButton.SetActive(false);
                     }

@@ -47,6 +47,9 @@ namespace MideLix.CosplayCafe.Menus
             // Create Profile Grids
             foreach(Character chara in GlobalManager.Instance.reference.characters)
             {
+                // A character without a group has no page to be shown on
+                if(chara.group == null) continue;
+
                 GameObject profileGrid = null;
                 if(chara.group != null && profileGrids.ContainsKey(chara.group) == false)
                 {

@@ -211,8 +211,12 @@ namespace MideLix.CosplayCafe.Singletons
             dialogRectTransform.Find("Dialog Text 2").gameObject.SetActive(false);
 
             Button button = genericDialog.transform.GetChild(1).GetComponent<Button>();
+            button.onClick.RemoveAllListeners();
 
-            if (partSequence) genericDialog.SetActive(true);
+            if (partSequence) button.onClick.AddListener(() => HideDialogAdvanceSequence());
+            else button.onClick.AddListener(() => HideDialog(genericDialog));
+
+            genericDialog.SetActive(true);
         }
 
         public void ShowDialog(string dialogHeaderKey, string dialogBodyKey, string dialogBodyKey2, float width, bool partSequence)
