@@ -20,7 +20,6 @@ namespace MideLix.CosplayCafe.Menus
 
             DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
             FileInfo[] saveFiles = dir.GetFiles();
-            System.Collections.Generic.List<string> backedUp = new System.Collections.Generic.List<string>();
 
             // Back up current save files
             foreach (FileInfo file in saveFiles)
@@ -35,7 +34,6 @@ namespace MideLix.CosplayCafe.Menus
                         }
 
                         File.Move(file.FullName, file.FullName + ".bak");
-                        backedUp.Add(file.Name);
                     }
                 }
             }
@@ -66,7 +64,7 @@ namespace MideLix.CosplayCafe.Menus
                 {
                     string saveFile = Path.Combine(Application.persistentDataPath, safeFileName);
                     File.Delete(saveFile);
-                    if (backedUp.Contains(safeFileName))
+                    if (System.Array.Exists(saveFiles, file => file.Name.Equals(safeFileName)))
                     {
                         File.Move(saveFile + ".bak", saveFile);
                     }

@@ -51,7 +51,7 @@ namespace MideLix.CosplayCafe.Menus
                 if(chara.group == null) continue;
 
                 GameObject profileGrid = null;
-                if(chara.group != null && profileGrids.ContainsKey(chara.group) == false)
+                if(profileGrids.ContainsKey(chara.group) == false)
                 {
                     profileGrid = Instantiate(gridTabPrefab, this.transform);
                     profileGrids[chara.group] = profileGrid;
