@@ -39,7 +39,7 @@ namespace MideLix.CosplayCafe.Data
         /// </summary>
         public bool CheckIfCharacterComplete()
         {
-            if (!SingletonBehaviour<GlobalManager>.Instance.ContainsProfile(mainProfile))
+            if (!GlobalManager.Instance.ContainsProfile(mainProfile))
             {
                 return false;
             }
@@ -48,7 +48,7 @@ namespace MideLix.CosplayCafe.Data
             {
                 foreach(Profile profile in profiles)
                 {
-                    if(!SingletonBehaviour<GlobalManager>.Instance.ContainsProfile(profile))
+                    if(!GlobalManager.Instance.ContainsProfile(profile))
                     {
                         return false;
                     }
@@ -57,7 +57,7 @@ namespace MideLix.CosplayCafe.Data
 
             if(CG != null)
             {
-                if (!SingletonBehaviour<GlobalManager>.Instance.ContainsCG(CG))
+                if (!GlobalManager.Instance.ContainsCG(CG))
                 {
                     return false;
                 }

@@ -19,7 +19,7 @@ namespace MideLix.CosplayCafe.Data
 
         public void ApplyModifier()
         {
-            SingletonBehaviour<GameManager>.Instance.SetFlagValue(flag, newValue);
+            GameManager.Instance.SetFlagValue(flag, newValue);
         }
     }
 }

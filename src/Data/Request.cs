@@ -20,7 +20,7 @@ namespace MideLix.CosplayCafe.Data
         /// </summary>
         public bool CheckRequestFullfilment()
         {
-            GameManager gameManager = SingletonBehaviour<GameManager>.Instance;
+            GameManager gameManager = GameManager.Instance;
 
             foreach (Item item in itemsRequired)
             {

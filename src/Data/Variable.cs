@@ -33,7 +33,7 @@ namespace MideLix.CosplayCafe.Data
                 }
             }
 
-            GameManager gameManager = SingletonBehaviour<GameManager>.Instance;
+            GameManager gameManager = GameManager.Instance;
 
             if (!temporary)
             {
@@ -79,7 +79,7 @@ namespace MideLix.CosplayCafe.Data
         /// </summary>
         public bool CheckModifierCondition(bool temporary)
         {
-            float current = SingletonBehaviour<GameManager>.Instance.GetVariableValue(variable, temporary && variable.temporaryCounterpart);
+            float current = GameManager.Instance.GetVariableValue(variable, temporary && variable.temporaryCounterpart);
 
             switch (comparison)
             {

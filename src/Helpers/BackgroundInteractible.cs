@@ -9,12 +9,12 @@ namespace MideLix.CosplayCafe.Helpers
     {
         public void OnPointerEnter(PointerEventData eventData)
         {
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(true);
+            GlobalManager.Instance.Cursor.IsHoveringObject(true);
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(false);
+            GlobalManager.Instance.Cursor.IsHoveringObject(false);
         }
 
         public void OnPointerClick(PointerEventData eventData)

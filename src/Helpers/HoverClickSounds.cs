@@ -17,7 +17,7 @@ namespace MideLix.CosplayCafe.Helpers
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(true);
+            GlobalManager.Instance.Cursor.IsHoveringObject(true);
 
             if (hoverSoundEvent != string.Empty)
             {
@@ -27,7 +27,7 @@ namespace MideLix.CosplayCafe.Helpers
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(false);
+            GlobalManager.Instance.Cursor.IsHoveringObject(false);
         }
 
         public void OnPointerDown(PointerEventData eventData)

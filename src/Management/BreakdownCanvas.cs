@@ -51,23 +51,23 @@ namespace MideLix.CosplayCafe.Management
             spriteAnimator.gameObject.SetActive(false);
 
             // Get the Last Day Sales Data
-            if(SingletonBehaviour<GameManager>.Instance.gameData.Contains("management_lastgroupsalesdata"))
+            if(GameManager.Instance.gameData.Contains("management_lastgroupsalesdata"))
             {
-                foreach(var saleDataPair in SingletonBehaviour<GameManager>.Instance.gameData.ReturnValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata"))
+                foreach(var saleDataPair in GameManager.Instance.gameData.ReturnValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata"))
                 {
-                    var foundGroup = SingletonBehaviour<GlobalManager>.Instance.reference.groups.Find(x => x.nameKey == saleDataPair.Key);
+                    var foundGroup = GlobalManager.Instance.reference.groups.Find(x => x.nameKey == saleDataPair.Key);
                     
                     if(foundGroup != null)
                         lastSaleData.Add(foundGroup, saleDataPair.Value);
                 }
             }
-            if(SingletonBehaviour<GameManager>.Instance.gameData.Contains("management_lasttotalsalesdata"))
+            if(GameManager.Instance.gameData.Contains("management_lasttotalsalesdata"))
             {
-                lastSalesDataTotal = SingletonBehaviour<GameManager>.Instance.gameData.ReturnValue<SalesData>("management_lasttotalsalesdata");
+                lastSalesDataTotal = GameManager.Instance.gameData.ReturnValue<SalesData>("management_lasttotalsalesdata");
             }
 
             // Setup Breakdown Cosplayers
-            foreach(var group in SingletonBehaviour<GlobalManager>.Instance.reference.groups)
+            foreach(var group in GlobalManager.Instance.reference.groups)
             {
                 if(group.paymentModifier == null) continue;
 
@@ -227,7 +227,7 @@ namespace MideLix.CosplayCafe.Management
         }
         public void UpdateTotalMoney()
         {
-            totalMoney.posteriorContent = ": " + SingletonBehaviour<GameManager>.Instance.GetVariableValue(SingletonBehaviour<GameManager>.Instance.moneyVariable, false) + "$";
+            totalMoney.posteriorContent = ": " + GameManager.Instance.GetVariableValue(GameManager.Instance.moneyVariable, false) + "$";
             totalMoney.UpdateLocalization();
         }
         public void CompareSalesDataValues(TextMeshProUGUI text, int todaySales, int lastSales)
@@ -256,7 +256,7 @@ namespace MideLix.CosplayCafe.Management
         public void DrawBreakdownCanvas()
         {
             // Update the day number
-            int daysTillContract = (int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(SingletonBehaviour<GameManager>.Instance.daysVariable, false);
+            int daysTillContract = (int)GameManager.Instance.GetVariableValue(GameManager.Instance.daysVariable, false);
             salesDayText.posteriorContent = " "+daysTillContract;
             salesDayText.UpdateLocalization();
             // Activate the breakdown cosplayers spread canvas
@@ -272,11 +272,11 @@ namespace MideLix.CosplayCafe.Management
         private void Update()
         {
             if(!isAnimating) return;
-            if(SingletonBehaviour<GlobalManager>.Instance.journalOpen) return;
+            if(GlobalManager.Instance.journalOpen) return;
 
-            if(SingletonBehaviour<GlobalManager>.Instance.Settings.speedUpSales && Time.timeScale != 8)
+            if(GlobalManager.Instance.Settings.speedUpSales && Time.timeScale != 8)
             {
-                SingletonBehaviour<GameManager>.Instance.GameCanvas.ShowFastForward(true);
+                GameManager.Instance.GameCanvas.ShowFastForward(true);
                 FMODUnity.RuntimeManager.PlayOneShot(fastForwardSoundEvent);
                 Time.timeScale = 8;
                 return;
@@ -286,14 +286,14 @@ namespace MideLix.CosplayCafe.Management
                 // Fast Forwarding Animations
                 if(GamePlayer.GetPlayer().GetButtonDown("UISubmit") || Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
                 {
-                    SingletonBehaviour<GameManager>.Instance.GameCanvas.ShowFastForward(true);
+                    GameManager.Instance.GameCanvas.ShowFastForward(true);
                     FMODUnity.RuntimeManager.PlayOneShot(fastForwardSoundEvent);
                     Time.timeScale = 8;
                 }
 
                 if(GamePlayer.GetPlayer().GetButtonUp("UISubmit") || Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
-                    SingletonBehaviour<GameManager>.Instance.GameCanvas.ShowFastForward(false);
+                    GameManager.Instance.GameCanvas.ShowFastForward(false);
                     FMODUnity.RuntimeManager.PlayOneShot(fastForwardSoundEvent);
                     Time.timeScale = 1;
                 }
@@ -320,7 +320,7 @@ namespace MideLix.CosplayCafe.Management
                 if(group.nameKey == "group_uninterested")
                 {
                     // Play thumbs down
-                    if((int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(group.interestVariable, false) > 0)
+                    if((int)GameManager.Instance.GetVariableValue(group.interestVariable, false) > 0)
                         caffieAnimator.SetTrigger("Shrugging");
                 }
                 else
@@ -328,7 +328,7 @@ namespace MideLix.CosplayCafe.Management
                     caffieAnimator.SetTrigger("Reset");
                 }
 
-                if(group.spriteCosplayers.Length != 0 && SingletonBehaviour<GameManager>.Instance.GetVariableValue(group.interestVariable, false) > 0)
+                if(group.spriteCosplayers.Length != 0 && GameManager.Instance.GetVariableValue(group.interestVariable, false) > 0)
                 {
                     // Find a random character for each group and spawn it near them
                     var mRand = Random.Range(0, group.spriteCosplayers.Length);
@@ -364,7 +364,7 @@ namespace MideLix.CosplayCafe.Management
             isAnimating = false;
             if(Time.timeScale != 1)
             {
-                SingletonBehaviour<GameManager>.Instance.GameCanvas.ShowFastForward(false);
+                GameManager.Instance.GameCanvas.ShowFastForward(false);
                 Time.timeScale = 1;
             }
 
@@ -382,8 +382,8 @@ namespace MideLix.CosplayCafe.Management
                 gameData.Add(group.nameKey, salesData);
             }
 
-            SingletonBehaviour<GameManager>.Instance.gameData.SetValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata", gameData);
-            SingletonBehaviour<GameManager>.Instance.gameData.SetValue<SalesData>("management_lasttotalsalesdata", lastSalesDataTotal);
+            GameManager.Instance.gameData.SetValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata", gameData);
+            GameManager.Instance.gameData.SetValue<SalesData>("management_lasttotalsalesdata", lastSalesDataTotal);
         }
 
         // Hiding Canvas One

@@ -14,11 +14,11 @@ namespace MideLix.CosplayCafe.Management
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            SingletonBehaviour<GameManager>.Instance.ManagementPhase.ManagementCanvas.ShowHelpTip(titleKey, infoKey);
+            GameManager.Instance.ManagementPhase.ManagementCanvas.ShowHelpTip(titleKey, infoKey);
         }
         public void OnPointerExit(PointerEventData eventData)
         {
-            SingletonBehaviour<GameManager>.Instance.ManagementPhase.ManagementCanvas.HideHelpTip();
+            GameManager.Instance.ManagementPhase.ManagementCanvas.HideHelpTip();
         }
     }
 }

@@ -437,7 +437,7 @@ namespace MideLix.CosplayCafe.Management
 
         public void ShowEventTooltip()
         {
-            ManagementEvent newEvent = SingletonBehaviour<GameManager>.Instance.ManagementPhase.activeManagementEvent;
+            ManagementEvent newEvent = GameManager.Instance.ManagementPhase.activeManagementEvent;
 
             // Return if no event
             if (newEvent == null)
@@ -587,7 +587,7 @@ namespace MideLix.CosplayCafe.Management
                     bool isBeingRepeated = gameManager.ManagementPhase.previousEquipped.Contains(newItem);
 
                     Variable novelty = display.slot.type.noveltyVariable;
-                    int currentNovelty = (int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(novelty, false);
+                    int currentNovelty = (int)GameManager.Instance.GetVariableValue(novelty, false);
 
                     noveltyRect.gameObject.SetActive(true);
 

@@ -61,7 +61,7 @@ namespace MideLix.CosplayCafe.Management
                     managementMusicInstance = RuntimeManager.CreateInstance(managementMusicEvent); 
                 }
 
-                gameManager = SingletonBehaviour<GameManager>.Instance;
+                gameManager = GameManager.Instance;
             }
 
             if (managementMusicEvent != string.Empty)
@@ -236,7 +236,7 @@ namespace MideLix.CosplayCafe.Management
             gameManager.IncrementVariableValue(gameManager.totalMoneyEarned, totalSalesData.totalProfit);
             BreakdownCanvas.UpdateTotalMoney();
 
-            SingletonBehaviour<GameManager>.Instance.ChangeGameStateTransition(GameState.Breakdown);
+            GameManager.Instance.ChangeGameStateTransition(GameState.Breakdown);
         }
 
         public void CalculateVirtualModifiers()
@@ -286,7 +286,7 @@ namespace MideLix.CosplayCafe.Management
                 managementMusicInstance.setParameterValue("End Management Phase", 1);
                 managementMusicInstance.stop(STOP_MODE.ALLOWFADEOUT);
             }
-            SingletonBehaviour<GameManager>.Instance.ChangeGameStateTransition(GameState.SpecialCustomer);
+            GameManager.Instance.ChangeGameStateTransition(GameState.SpecialCustomer);
         }
 
         public void HideBreakdownCanvas()

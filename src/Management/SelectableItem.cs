@@ -37,7 +37,7 @@ namespace MideLix.CosplayCafe.Management
             }
 
             //Not Unlocked -> Buy it
-            if (!SingletonBehaviour<GameManager>.Instance.unlockedItems.Contains(item))
+            if (!GameManager.Instance.unlockedItems.Contains(item))
             {
                 //Hard coded to gray. If ever adding UI buttons, differentiate between in-game items to color.
                 buttonImage.color = Color.gray;
@@ -55,7 +55,7 @@ namespace MideLix.CosplayCafe.Management
                 priceObject.SetActive(false);
 
                 //Highlight Equipped Items
-                if (SingletonBehaviour<GameManager>.Instance.equippedItems.Find(x => x.item == item) != null)
+                if (GameManager.Instance.equippedItems.Find(x => x.item == item) != null)
                 {
                     equippedObject.SetActive(true);
                 }
@@ -66,7 +66,7 @@ namespace MideLix.CosplayCafe.Management
             }
 
             //Highlight Requested Items
-            if (SingletonBehaviour<GameManager>.Instance.requests.Find(x => x.itemsRequired.Contains(item)))
+            if (GameManager.Instance.requests.Find(x => x.itemsRequired.Contains(item)))
             {
                 requiredObject.SetActive(true);
             }
@@ -89,13 +89,13 @@ namespace MideLix.CosplayCafe.Management
         void UnlockEquipItem()
         {
             //Unlocked --> Equip it
-            if (buttonItem == null || SingletonBehaviour<GameManager>.Instance.unlockedItems.Contains(buttonItem))
+            if (buttonItem == null || GameManager.Instance.unlockedItems.Contains(buttonItem))
             {
-                SingletonBehaviour<GameManager>.Instance.ManagementPhase.ManagementCanvas.SetItemSlot(buttonItem);
+                GameManager.Instance.ManagementPhase.ManagementCanvas.SetItemSlot(buttonItem);
             }
             else //Not Unlocked -> Buy it
             {
-                if (SingletonBehaviour<GameManager>.Instance.PurchaseItem(buttonItem))
+                if (GameManager.Instance.PurchaseItem(buttonItem))
                 {
                     RenderItemInfo(buttonItem);
                 }
@@ -104,12 +104,12 @@ namespace MideLix.CosplayCafe.Management
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            SingletonBehaviour<GameManager>.Instance.ManagementPhase.ManagementCanvas.ShowItemTooltip(GetComponent<RectTransform>(), buttonItem);
+            GameManager.Instance.ManagementPhase.ManagementCanvas.ShowItemTooltip(GetComponent<RectTransform>(), buttonItem);
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            SingletonBehaviour<GameManager>.Instance.ManagementPhase.ManagementCanvas.HideItemTooltip();
+            GameManager.Instance.ManagementPhase.ManagementCanvas.HideItemTooltip();
         }
     }
 }

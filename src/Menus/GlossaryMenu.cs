@@ -31,7 +31,7 @@ namespace MideLix.CosplayCafe.Menus
 
         private void Start()
         {
-            List<Term> orderedTerms = SingletonBehaviour<GlobalManager>.Instance.reference.terms.OrderBy(x => LocalizationManager.Instance.GetLocalizedText(x.key)).ToList();
+            List<Term> orderedTerms = GlobalManager.Instance.reference.terms.OrderBy(x => LocalizationManager.Instance.GetLocalizedText(x.key)).ToList();
 
             char activeLetter = ' ';
 
@@ -78,9 +78,9 @@ namespace MideLix.CosplayCafe.Menus
                 }
             }
 
-            float completion = (float)progress / (float)SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count * 100f;
+            float completion = (float)progress / (float)GlobalManager.Instance.reference.terms.Count * 100f;
             completion = Mathf.RoundToInt(completion);
-            completionText.posteriorContent = " • " + progress + "/" + SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count + " (" + completion + "%)";
+            completionText.posteriorContent = " • " + progress + "/" + GlobalManager.Instance.reference.terms.Count + " (" + completion + "%)";
             completionText.UpdateLocalization();
 
             if (completion == 100)
@@ -121,8 +121,8 @@ namespace MideLix.CosplayCafe.Menus
                 }
             }
 
-            float completion = (float)progress / (float)SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count * 100f;
-            completionText.posteriorContent = " • " + progress + "/" + SingletonBehaviour<GlobalManager>.Instance.reference.terms.Count + " (" + Mathf.RoundToInt(completion) + "%)";
+            float completion = (float)progress / (float)GlobalManager.Instance.reference.terms.Count * 100f;
+            completionText.posteriorContent = " • " + progress + "/" + GlobalManager.Instance.reference.terms.Count + " (" + Mathf.RoundToInt(completion) + "%)";
             completionText.UpdateLocalization();
             completionStar.SetActive(Mathf.RoundToInt(completion) == 100);
 

@@ -10,7 +10,7 @@ namespace MideLix.CosplayCafe.Singletons
 
         public void ShakeCamera(float duration, float magnitude)
         {
-            if (!SingletonBehaviour<GlobalManager>.Instance.Settings.screenshakingAllowed)
+            if (!GlobalManager.Instance.Settings.screenshakingAllowed)
             {
                 return;
             }

@@ -49,7 +49,7 @@ namespace MideLix.CosplayCafe.Singletons
 
             transitionAnimator.SetBool("Intro", true);
 
-            int nextDay = (int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(SingletonBehaviour<GameManager>.Instance.daysVariable, false) + 1;
+            int nextDay = (int)GameManager.Instance.GetVariableValue(GameManager.Instance.daysVariable, false) + 1;
             
             nextDayText.key = "ui_day";
             nextDayText.posteriorContent = " " + nextDay;
@@ -68,7 +68,7 @@ namespace MideLix.CosplayCafe.Singletons
 
             transitionCanvas.SetActive(true);
 
-            int currentDay = (int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(SingletonBehaviour<GameManager>.Instance.daysVariable, false);
+            int currentDay = (int)GameManager.Instance.GetVariableValue(GameManager.Instance.daysVariable, false);
 
             switch (toState)
             {
@@ -126,14 +126,14 @@ namespace MideLix.CosplayCafe.Singletons
 
         public void AdvanceRelationship(Character characterAdvance)
         {
-            SingletonBehaviour<GameManager>.Instance.SequenceManager.SetMusicVolume(0.5f);
+            GameManager.Instance.SequenceManager.SetMusicVolume(0.5f);
 
             LocalizedText relationshipUpText = relationshipUp.transform.GetChild(1).GetComponent<LocalizedText>();
             LocalizedText characterName = relationshipUp.transform.GetChild(2).Find("Name").GetComponent<LocalizedText>();
             characterName.key = characterAdvance.nameKey;
             characterName.UpdateLocalization();
 
-            int nextPhase = (int)SingletonBehaviour<GameManager>.Instance.GetVariableValue(characterAdvance.relationshipVariable, false) - 1;
+            int nextPhase = (int)GameManager.Instance.GetVariableValue(characterAdvance.relationshipVariable, false) - 1;
 
             if (nextPhase == characterAdvance.relationshipSequences.Count - 1)
             {
@@ -236,20 +236,20 @@ namespace MideLix.CosplayCafe.Singletons
         public void HideDialogAdvanceSequence()
         {
             HideDialog(genericDialog);
-            SingletonBehaviour<GameManager>.Instance.SequenceManager.AdvanceSequence(1.25f);
+            GameManager.Instance.SequenceManager.AdvanceSequence(1.25f);
         }
 
         public void HideRelationshipCard()
         {
-            SingletonBehaviour<GameManager>.Instance.SequenceManager.SetMusicVolume(1f);
+            GameManager.Instance.SequenceManager.SetMusicVolume(1f);
             HideDialog(relationshipUp);
-            SingletonBehaviour<GameManager>.Instance.SequenceManager.AdvanceSequence(1.25f);
+            GameManager.Instance.SequenceManager.AdvanceSequence(1.25f);
         }
 
         public void HideCGDisplay()
         {
             HideDialog(CGDisplay);
-            SingletonBehaviour<GameManager>.Instance.SequenceManager.AdvanceSequence(1.25f);
+            GameManager.Instance.SequenceManager.AdvanceSequence(1.25f);
         }
 
         public void ShowEndlessDialog()
@@ -269,7 +269,7 @@ namespace MideLix.CosplayCafe.Singletons
         public void NotConvertEndlessDialog()
         {
             HideEndlessDialog();
-            SingletonBehaviour<GameManager>.Instance.BackToTitle();
+            GameManager.Instance.BackToTitle();
         }
 
         public void HideEndlessDialog()
@@ -280,7 +280,7 @@ namespace MideLix.CosplayCafe.Singletons
         public void HideDialog(GameObject dialog)
         {
             dialog.GetComponent<Animator>().SetTrigger("Fade Out");
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(false);
+            GlobalManager.Instance.Cursor.IsHoveringObject(false);
         }
     }
 }

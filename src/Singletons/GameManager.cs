@@ -92,7 +92,7 @@ namespace MideLix.CosplayCafe.Singletons
         	//create a dictionary for variables
         	variables = new Dictionary<Variable, float>();
 
-            if(SingletonBehaviour<GlobalManager>.Instance.isEndless)
+            if(GlobalManager.Instance.isEndless)
             {
                 saveString = "BigChug.dat";
             }
@@ -102,7 +102,7 @@ namespace MideLix.CosplayCafe.Singletons
             }
 
         	//load data from file, or create if nonexistant
-        	if(SingletonBehaviour<GlobalManager>.Instance.isNewGame)
+        	if(GlobalManager.Instance.isNewGame)
         	{
         		gameData = SaveDataManager.CreateNewData();
         	}
@@ -124,11 +124,11 @@ namespace MideLix.CosplayCafe.Singletons
 
             bool endlessFile = gameData.ReturnValue<bool>(endlessFlag.flagKey);
 
-            if (SingletonBehaviour<GlobalManager>.Instance.isEndless && !endlessFile) {
+            if (GlobalManager.Instance.isEndless && !endlessFile) {
                 error = true;
                 GameCanvas.ShowWrongSaveDialog();
                 Debug.LogError("This file should be an arcade file!");
-            } else if (!SingletonBehaviour<GlobalManager>.Instance.isEndless && endlessFile) {
+            } else if (!GlobalManager.Instance.isEndless && endlessFile) {
                 error = true;
                 GameCanvas.ShowWrongSaveDialog();
                 Debug.LogError("This should be an endless file!");
@@ -142,7 +142,7 @@ namespace MideLix.CosplayCafe.Singletons
        		}
 
        		//grab reference
-        	Reference reference = SingletonBehaviour<GlobalManager>.Instance.reference;
+        	Reference reference = GlobalManager.Instance.reference;
 
        		//add global flags
         	AddFlag(introFlag);
@@ -272,7 +272,7 @@ namespace MideLix.CosplayCafe.Singletons
             } else {
                 ChangeGameStateTransition(GameState.Management);
                 yield return new WaitForSeconds(0.5f);
-                SingletonBehaviour<GlobalManager>.Instance.ProcessFade(true, 5);
+                GlobalManager.Instance.ProcessFade(true, 5);
             }
         }
 
@@ -321,7 +321,7 @@ namespace MideLix.CosplayCafe.Singletons
         //Functions for changing game states safely
         public void ChangeGameStateTransition(GameState state)
         {
-            SingletonBehaviour<GlobalManager>.Instance.Cursor.IsHoveringObject(false);
+            GlobalManager.Instance.Cursor.IsHoveringObject(false);
 
             //Ugly, but makes sure music gets turned off post-gameplay
             if(gameState == GameState.Gameplay)
@@ -361,10 +361,10 @@ namespace MideLix.CosplayCafe.Singletons
             {
                 // good ending
                 if (SequenceManager.goodEnding.CheckIfValidEvent()) {
-                    SingletonBehaviour<GlobalManager>.Instance.ProcessFade(false, 5);
+                    GlobalManager.Instance.ProcessFade(false, 5);
                     StartCoroutine(TransitionToStoryEvent(SequenceManager.goodEnding));
                 } else {//bad ending
-                    SingletonBehaviour<GlobalManager>.Instance.ProcessFade(false, 5);
+                    GlobalManager.Instance.ProcessFade(false, 5);
                     StartCoroutine(TransitionToStoryEvent(SequenceManager.badEnding));
                 }
             } else {
@@ -392,7 +392,7 @@ namespace MideLix.CosplayCafe.Singletons
                 if(gameData.Contains("active_managementevent")) {
                     string eventKey = gameData.ReturnValue<string>("active_managementevent");
                     if(eventKey != string.Empty) {
-                        ManagementEvent evt = SingletonBehaviour<GlobalManager>.Instance.reference.managementEvents.Find(x => x.key == eventKey);
+                        ManagementEvent evt = GlobalManager.Instance.reference.managementEvents.Find(x => x.key == eventKey);
 
                         ManagementPhase.activeManagementEvent = evt;
                     }
@@ -404,8 +404,8 @@ namespace MideLix.CosplayCafe.Singletons
                 GameCanvas.UnsequencedTransitionToManagement();
             } else {
                 GameCanvas.TransitionToPhase(GameState.Management);
-                SingletonBehaviour<GlobalManager>.Instance.ShowSaveIndicator();
-                SingletonBehaviour<GlobalManager>.Instance.SaveGlobalData();
+                GlobalManager.Instance.ShowSaveIndicator();
+                GlobalManager.Instance.SaveGlobalData();
                 SaveGameData();
             }
 
@@ -472,7 +472,7 @@ namespace MideLix.CosplayCafe.Singletons
             }
 
             SequenceManager.QueueSequence(storyEvent.sequence);
-            SingletonBehaviour<GlobalManager>.Instance.ProcessFade(true, 5);
+            GlobalManager.Instance.ProcessFade(true, 5);
 
             yield return standardFade;
 
@@ -707,8 +707,8 @@ namespace MideLix.CosplayCafe.Singletons
             ManagementPhase.FadeOutManagementMusicPrematurely();
 
             RuntimeManager.GetBus("bus:/Music").stopAllEvents(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-            SingletonBehaviour<GlobalManager>.Instance.ProcessFade(false, 5);
-            SingletonBehaviour<GlobalManager>.Instance.ChangeScene("Title");
+            GlobalManager.Instance.ProcessFade(false, 5);
+            GlobalManager.Instance.ChangeScene("Title");
         }
 
         #endregion
