@@ -45,10 +45,10 @@ namespace MideLix.CosplayCafe.Helpers
 
         public void FadeOutBlurShader()
         {
-            StartCoroutine(IEFadeOurBlurShader());
+            StartCoroutine(IEFadeOutBlurShader());
         }
 
-        public IEnumerator IEFadeOurBlurShader()
+        public IEnumerator IEFadeOutBlurShader()
         {
             if (blurShader == null)
             {

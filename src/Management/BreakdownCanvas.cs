@@ -256,8 +256,8 @@ namespace MideLix.CosplayCafe.Management
         public void DrawBreakdownCanvas()
         {
             // Update the day number
-            int daysTillContract = (int)GameManager.Instance.GetVariableValue(GameManager.Instance.daysVariable, false);
-            salesDayText.posteriorContent = " "+daysTillContract;
+            int currentDay = (int)GameManager.Instance.GetVariableValue(GameManager.Instance.daysVariable, false);
+            salesDayText.posteriorContent = " "+currentDay;
             salesDayText.UpdateLocalization();
             // Activate the breakdown cosplayers spread canvas
             spriteCamera.SetActive(true);
@@ -331,8 +331,8 @@ namespace MideLix.CosplayCafe.Management
                 if(group.spriteCosplayers.Length != 0 && GameManager.Instance.GetVariableValue(group.interestVariable, false) > 0)
                 {
                     // Find a random character for each group and spawn it near them
-                    var mRand = Random.Range(0, group.spriteCosplayers.Length);
-                    var newSpriteCosplayer =  Instantiate(group.spriteCosplayers[mRand], spriteCamera.transform.GetChild(0).transform);
+                    var randomIndex = Random.Range(0, group.spriteCosplayers.Length);
+                    var newSpriteCosplayer =  Instantiate(group.spriteCosplayers[randomIndex], spriteCamera.transform.GetChild(0).transform);
                     // Wait a bit before fading in the text
                     yield return shortWait;
                     // Animate the row fade
@@ -374,15 +374,15 @@ namespace MideLix.CosplayCafe.Management
 
         public void SerializeLastSaleData()
         {
-            var gameData = new Dictionary<string, SalesData>();
+            var groupSalesData = new Dictionary<string, SalesData>();
 
             foreach(var pair in lastSaleData)
             {
                 var group = pair.Key; var salesData = pair.Value;
-                gameData.Add(group.nameKey, salesData);
+                groupSalesData.Add(group.nameKey, salesData);
             }
 
-            GameManager.Instance.gameData.SetValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata", gameData);
+            GameManager.Instance.gameData.SetValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata", groupSalesData);
             GameManager.Instance.gameData.SetValue<SalesData>("management_lasttotalsalesdata", lastSalesDataTotal);
         }
 

@@ -341,9 +341,9 @@ namespace MideLix.CosplayCafe.Management
             if (openGrid != null)
             {
                 Transform moneyPost = openGrid.transform.GetChild(0).Find("Money Post It");
-                var go = moneyPost.Find("Money Value");
+                Transform moneyValue = moneyPost.Find("Money Value");
 
-                go.GetComponent<TextMeshProUGUI>().text = moneyV.ToString("0.#") + "$";
+                moneyValue.GetComponent<TextMeshProUGUI>().text = moneyV.ToString("0.#") + "$";
             }
         }
 
@@ -405,8 +405,8 @@ namespace MideLix.CosplayCafe.Management
 
                 if (item.type.sellPriceModifier != null)
                 {
-                    float i = gameManager.GetVariableValue(item.type.sellPriceModifier, true);
-                    itemSellPrice.posteriorContent = " " + item.itemSellPrice + "$ (x" + string.Format("{0:0.00}", i) + ")";
+                    float sellPriceMultiplier = gameManager.GetVariableValue(item.type.sellPriceModifier, true);
+                    itemSellPrice.posteriorContent = " " + item.itemSellPrice + "$ (x" + string.Format("{0:0.00}", sellPriceMultiplier) + ")";
                 }
                 else
                 {
@@ -526,8 +526,8 @@ namespace MideLix.CosplayCafe.Management
                 float finalValue = normalVBase * normalVMult;
                 float finalValueNG = normalVNGBase * normalVNGMult;
 
-                float i = normalVMult * 100;
-                tipsText.posteriorContent = ": x" + string.Format("{0:0.00}", finalValue) + " (" + i + "%)";
+                float tipPercent = normalVMult * 100;
+                tipsText.posteriorContent = ": x" + string.Format("{0:0.00}", finalValue) + " (" + tipPercent + "%)";
 
                 ColorTextCompareValue(tipsText.GetComponent<TextMeshProUGUI>(), finalValue, finalValueNG, false);
             }

@@ -48,7 +48,7 @@ namespace MideLix.CosplayCafe.Menus
                 this.titleMusicInstance.start();
             }
 
-            if(TitleScreen.CheckAnySaveData())
+            if(TitleScreen.CheckNoSaveData())
             {
                 this.firstStartUp = true;
                 yield return new WaitForSeconds(0.25f);
@@ -117,7 +117,7 @@ namespace MideLix.CosplayCafe.Menus
             leftPage.Find("Money").GetComponent<LocalizedText>().posteriorContent = " " + money + "$";
         }
 
-        private static bool CheckAnySaveData()
+        private static bool CheckNoSaveData()
         {
             if(SaveDataManager.SaveExists("CaffiesJournal.dat")) return false;
             if(SaveDataManager.SaveExists("HotCoffee.dat")) return false;

@@ -485,18 +485,18 @@ namespace MideLix.CosplayCafe.Singletons
  		/// <summary> Method for handling purchases. </summary>
  		public bool PurchaseItem(Item item)
  		{
- 			int m = (int)GetVariableValue(moneyVariable, false);
+ 			int money = (int)GetVariableValue(moneyVariable, false);
 
- 			if(m < item.itemUnlockPrice) {
+ 			if(money < item.itemUnlockPrice) {
  				return false;
  			}
 
             RuntimeManager.PlayOneShot(purchaseSoundEvent);
 
  			//subtract money
- 			m -= item.itemUnlockPrice;
+ 			money -= item.itemUnlockPrice;
             IncrementVariableValue(totalMoneySpent, item.itemUnlockPrice);
- 			SetVariableValue(moneyVariable, m, false);
+ 			SetVariableValue(moneyVariable, money, false);
 
  			//add to unlocked items
  			unlockedItems.Add(item);
