@@ -222,7 +222,7 @@ namespace MideLix.CosplayCafe.Management
                 CompareSalesDataValues(totalRow.totalProfitToday, salesData.totalProfit, previousSalesData.totalProfit);
             else totalRow.totalProfitToday.color = ColorReference.standard;
 
-            madeMoreMoney = salesData.totalProfit < previousSalesData.totalProfit ? false : true;
+            madeMoreMoney = salesData.totalProfit >= previousSalesData.totalProfit;
             lastSalesDataTotal = salesData;
         }
         public void UpdateTotalMoney()
@@ -332,7 +332,7 @@ namespace MideLix.CosplayCafe.Management
                 {
                     // Find a random character for each group and spawn it near them
                     var randomIndex = Random.Range(0, group.spriteCosplayers.Length);
-                    var newSpriteCosplayer =  Instantiate(group.spriteCosplayers[randomIndex], spriteCamera.transform.GetChild(0).transform);
+                    var newSpriteCosplayer =  Instantiate(group.spriteCosplayers[randomIndex], spriteCamera.transform.GetChild(0));
                     // Wait a bit before fading in the text
                     yield return shortWait;
                     // Animate the row fade
@@ -378,8 +378,7 @@ namespace MideLix.CosplayCafe.Management
 
             foreach(var pair in lastSaleData)
             {
-                var group = pair.Key; var salesData = pair.Value;
-                groupSalesData.Add(group.nameKey, salesData);
+                groupSalesData.Add(pair.Key.nameKey, pair.Value);
             }
 
             GameManager.Instance.gameData.SetValue<Dictionary<string, SalesData>>("management_lastgroupsalesdata", groupSalesData);

@@ -244,7 +244,6 @@ namespace MideLix.CosplayCafe.Management
             ColorTextCompareValue(customersText, customers, customersNG, false);
 
             int customerSpreadV = (int)gameManager.GetVariableValue(gameManager.customerFluctuationVariable, true);
-            int customerSpreadVNG = (int)gameManager.GetVariableValue(gameManager.customerFluctuationVariable, false);
             customerSpreadText.text = customerSpreadV.ToString();
 
             // Possibility Wedges
@@ -280,7 +279,7 @@ namespace MideLix.CosplayCafe.Management
 
                 icon.sprite = group.icon;
                 icon.SetNativeSize();
-                ((RectTransform)icon.GetComponent<RectTransform>().transform).localPosition = newPosition;
+                icon.GetComponent<RectTransform>().localPosition = newPosition;
 
                 currentV -= (wedge.fillAmount) * 360;
             }
@@ -709,7 +708,7 @@ namespace MideLix.CosplayCafe.Management
                     postitR.pivot = new Vector2(postitR.pivot.x, 0);
                 }
 
-                openGrid.transform.GetChild(0).transform.position = targetDisplay.button.transform.position;
+                openGrid.transform.GetChild(0).position = targetDisplay.button.transform.position;
 
                 if (targetDisplay.button.GetComponent<RectTransform>().position.x < Screen.width / 2)
                 {

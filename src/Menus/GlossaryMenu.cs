@@ -78,7 +78,7 @@ namespace MideLix.CosplayCafe.Menus
                 }
             }
 
-            float completion = (float)progress / (float)GlobalManager.Instance.reference.terms.Count * 100f;
+            float completion = (float)progress / GlobalManager.Instance.reference.terms.Count * 100f;
             completion = Mathf.RoundToInt(completion);
             completionText.posteriorContent = " • " + progress + "/" + GlobalManager.Instance.reference.terms.Count + " (" + completion + "%)";
             completionText.UpdateLocalization();
@@ -121,7 +121,7 @@ namespace MideLix.CosplayCafe.Menus
                 }
             }
 
-            float completion = (float)progress / (float)GlobalManager.Instance.reference.terms.Count * 100f;
+            float completion = (float)progress / GlobalManager.Instance.reference.terms.Count * 100f;
             completionText.posteriorContent = " • " + progress + "/" + GlobalManager.Instance.reference.terms.Count + " (" + Mathf.RoundToInt(completion) + "%)";
             completionText.UpdateLocalization();
             completionStar.SetActive(Mathf.RoundToInt(completion) == 100);

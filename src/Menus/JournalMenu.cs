@@ -67,8 +67,7 @@ namespace MideLix.CosplayCafe.Menus
             Time.timeScale = 1f;
             GlobalManager.Instance.journalOpen = false;
 
-            GameObject journalObj = transform.Find("Journal Menu").GetComponent<Animator>().gameObject;
-            journalObj.GetComponent<Animator>().SetTrigger("Close");
+            transform.Find("Journal Menu").GetComponent<Animator>().SetTrigger("Close");
             PlayerPrefs.Save();
         }
     }

@@ -111,7 +111,7 @@ namespace MideLix.CosplayCafe.Menus
             day += 1;
 
             // Catch Components
-            Transform leftPage = infoBox.transform.GetChild(1);
+            Transform leftPage = infoBox.GetChild(1);
 
             leftPage.Find("Day").GetComponent<LocalizedText>().posteriorContent = " " + day;
             leftPage.Find("Money").GetComponent<LocalizedText>().posteriorContent = " " + money + "$";

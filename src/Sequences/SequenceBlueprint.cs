@@ -303,7 +303,6 @@ namespace MideLix.CosplayCafe.Sequences
 
                 if (sequenceActor == null)
                 {
-                    sequenceActor = null;
                     leftNameBox.SetActive(false);
                     rightNameBox.SetActive(false);
 
@@ -491,11 +490,6 @@ namespace MideLix.CosplayCafe.Sequences
 
                 while (charCounter < maxCounter)
                 {
-                    if (forceSkip || !typeText)
-                    {
-                        break;
-                    }
-
                     if (forceSkip || !typeText)
                     {
                         break;

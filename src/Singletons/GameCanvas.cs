@@ -173,8 +173,6 @@ namespace MideLix.CosplayCafe.Singletons
             }
 
             relationshipUp.SetActive(true);
-
-            Button nextButton = relationshipUp.transform.GetChild(3).GetComponent<Button>();
         }
 
         public void ShowCG(CG CG, bool advanceOver)
@@ -193,7 +191,7 @@ namespace MideLix.CosplayCafe.Singletons
         {
             RuntimeManager.PlayOneShot(dialogSound);
 
-            RectTransform dialogRectTransform = genericDialog.transform.GetChild(0).transform as RectTransform;
+            RectTransform dialogRectTransform = genericDialog.transform.GetChild(0) as RectTransform;
             Vector2 sizeDelta = dialogRectTransform.sizeDelta;
             sizeDelta.x = width;
             dialogRectTransform.sizeDelta = sizeDelta;
@@ -223,7 +221,7 @@ namespace MideLix.CosplayCafe.Singletons
         {
             ShowDialog(dialogHeaderKey, dialogBodyKey, width, partSequence);
 
-            Transform dialogTransform = genericDialog.transform.GetChild(0).transform;
+            Transform dialogTransform = genericDialog.transform.GetChild(0);
             LocalizedText dialogText2 = dialogTransform.Find("Dialog Text 2").GetComponent<LocalizedText>();
 
             dialogText2.key = dialogBodyKey2;

@@ -598,18 +598,12 @@ namespace MideLix.CosplayCafe.Singletons
 
 			//save all variables
 			foreach(KeyValuePair<Variable, float> variable in variables) {
-				Variable VariableKey = variable.Key;
-				float VariableValue = variable.Value;
-
-				gameData.SetValue(VariableKey.key, VariableValue);
+				gameData.SetValue(variable.Key.key, variable.Value);
 			}
 
 			//save all flags
 			foreach(KeyValuePair<Flag, bool> flag in flags) {
-				Flag FlagKey = flag.Key;
-				bool FlagValue = flag.Value;
-
-				gameData.SetValue(FlagKey.flagKey, FlagValue);
+				gameData.SetValue(flag.Key.flagKey, flag.Value);
 			}
 
             //save active management event

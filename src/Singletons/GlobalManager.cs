@@ -64,7 +64,6 @@ namespace MideLix.CosplayCafe.Singletons
 
         public void StartGame()
         {
-            globalData = null;
             globalData = SaveDataManager.LoadOrCreateData("CaffiesJournal.dat");
 
             unlockedCG.Clear();

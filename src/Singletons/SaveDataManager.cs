@@ -123,8 +123,7 @@ namespace MideLix.CosplayCafe.Singletons
                 }
 
                 // Check the loaded data implied game version against the real game version
-                int realGameVersion = 0;
-                realGameVersion = FindObjectOfType<GameCheck>().gameCheckInfo.gameVersion;
+                int realGameVersion = FindObjectOfType<GameCheck>().gameCheckInfo.gameVersion;
 
                 // If there's a mismatch, update the data to the new version
                 if (!returnData.Contains("game_version") || returnData.ReturnValue<int>("game_version") != realGameVersion)
@@ -200,8 +199,7 @@ namespace MideLix.CosplayCafe.Singletons
                 storedData = new Dictionary<string, string>()
             };
 
-            int realGameVersion = 0;
-            realGameVersion = FindObjectOfType<GameCheck>().gameCheckInfo.gameVersion;
+            int realGameVersion = FindObjectOfType<GameCheck>().gameCheckInfo.gameVersion;
             newData.SetValue("game_version", realGameVersion);
 
             return newData;

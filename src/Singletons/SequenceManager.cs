@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using MideLix.CosplayCafe.Data;
 using MideLix.CosplayCafe.Sequences;
-using MideLix.CosplayCafe.Singletons;
 using MideLix.Pools;
 
 namespace MideLix.CosplayCafe.Singletons

@@ -70,7 +70,7 @@ namespace MideLix.CosplayCafe.Singletons
             foreach (Resolution element in resolutions)
             {
                 // Screen ratio
-                if (Mathf.Round(((float)element.width / (float)element.height) * 10.0f) /10.0f == 1.8f)
+                if (Mathf.Round(((float)element.width / element.height) * 10.0f) /10.0f == 1.8f)
                 {
                     this.resolutions.Add(element);
                 }
