@@ -9,8 +9,8 @@ using MideLix.Pools;
 namespace MideLix.CosplayCafe.Start
 {
     /// <summary>
-    /// The game's ScriptableObjects and the prefabs that they name, as Unity's asset files would hold them
-    /// (see CONTENT.md). Keys follow the asset's id: "item_matcha_name", "group_gamers_description", ...
+    /// The game's ScriptableObjects and the prefabs that they name, as Unity's asset files would hold them.
+    /// Keys follow the asset's id: "item_matcha_name", "group_gamers_description", ...
     /// </summary>
     public static partial class Content
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>J11 to J14: the journal with its pause page, glossary, profiles and settings.</summary>
+    /// <summary>The journal with its pause page, glossary, profiles and settings.</summary>
     public class JournalTests
     {
         /// <summary>The game (a new one when none is given) up to the title, on a CaffiesJournal.dat holding these values (lists as "a b").</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>J6 to J8: the management phase, the day's sales and the breakdown, then the rules they rest on.</summary>
+    /// <summary>The management phase, the day's sales and the breakdown, then the rules they rest on.</summary>
     public class ManagementTests
     {
         /// <summary>Today's values on the screen, by row: gamers, anime fans, uninterested, total.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>The rules that the jobs rest on: pools, modifiers, saves and texts.</summary>
+    /// <summary>The rules that the game rests on: pools, modifiers, saves and texts.</summary>
     public class RulesTests
     {
         [Fact]

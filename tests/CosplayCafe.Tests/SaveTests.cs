@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>J4, J5 (loading), J15, J16, J17: saves, save files, the variables overlay and the helpers.</summary>
+    /// <summary>Saves and their loading, save files, the variables overlay and the helpers.</summary>
     public class SaveTests
     {
         /// <summary>Back to the title, which reads the saves again.</summary>

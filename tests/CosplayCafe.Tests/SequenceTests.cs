@@ -12,7 +12,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>J9 and J10: the special customers and their sequences, the days and the endings.</summary>
+    /// <summary>The special customers and their sequences, the days and the endings.</summary>
     public class SequenceTests
     {
         /// <summary>Keeps, frame by frame, the fullest hold timer of the cursor and the farthest shake of the camera.</summary>

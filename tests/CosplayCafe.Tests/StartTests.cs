@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MideLix.CosplayCafe.Tests
 {
-    /// <summary>J1 to J3: the launch, the game check with the adult warning, and the title screen.</summary>
+    /// <summary>The launch, the game check with the adult warning, and the title screen.</summary>
     public class StartTests
     {
         [Fact]
