@@ -556,8 +556,8 @@ namespace MideLix.CosplayCafe.Singletons
  		}
 
  		/// <summary> Set or modify a game variable's value. </summary>
- 		public void SetVariableValue(Variable variable, float value, bool temporaryVariable = false) {
- 			if (!temporaryVariable) {
+ 		public void SetVariableValue(Variable variable, float value, bool temporaryValue = false) {
+ 			if (!temporaryValue) {
  				variables[variable] = value;
  				return;
  			}

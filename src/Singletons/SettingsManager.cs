@@ -120,9 +120,9 @@ namespace MideLix.CosplayCafe.Singletons
             SetVoiceVolume(volumeSlider);
 
             // Textbox Speed Management
-            volumeSlider = settingsContent.Find("Text Speed").GetComponentInChildren<Slider>();
-            volumeSlider.value = PlayerPrefs.GetInt("TextSpeed", 2);
-            ConvertTextSpeed((int)volumeSlider.value, volumeSlider);
+            Slider textSpeedSlider = settingsContent.Find("Text Speed").GetComponentInChildren<Slider>();
+            textSpeedSlider.value = PlayerPrefs.GetInt("TextSpeed", 2);
+            ConvertTextSpeed((int)textSpeedSlider.value, textSpeedSlider);
 
             Toggle autospeed = settingsContent.Find("Autospeed").GetComponent<Toggle>();
             autospeed.isOn = speedUpSales;

@@ -40,9 +40,9 @@ namespace MideLix.CosplayCafe.Sequences.Events
 
             if (actorsToRemove.Length > 0)
             {
-                foreach (Character actorData in actorsToRemove)
+                foreach (Character character in actorsToRemove)
                 {
-                    manager.RemoveActor(actorData);
+                    manager.RemoveActor(character);
                 }
             }
 

@@ -12,9 +12,9 @@ namespace MideLix.CosplayCafe.Sequences.Events
 
         public override void ExecuteEvent(SequenceManager manager)
         {
-            foreach (VariableModifier var in variableModifiers)
+            foreach (VariableModifier modifier in variableModifiers)
             {
-                var.ApplyModifier(var.temporaryImpact);
+                modifier.ApplyModifier(modifier.temporaryImpact);
             }
 
             manager.AdvanceSequence(0f);
