@@ -38,9 +38,9 @@ namespace MideLix.CosplayCafe.Menus
                 titleCanvasGroup.blocksRaycasts = true;
             }
 
-            foreach(Transform dialogTransform in dialogTransform)
+            foreach(Transform dialog in dialogTransform)
             {
-                dialogTransform.gameObject.SetActive(false);
+                dialog.gameObject.SetActive(false);
             }
 
             if(SaveDataManager.SaveExists("CaffiesJournal.dat") == false)
